@@ -1,0 +1,8 @@
+using CommandProcessor;
+
+namespace VisualizationContext.Messages.Commands
+{
+    public sealed class GetAllocatedMemorySizeCommand : Command
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace VisualizationContext.Messages
+{
+    public enum StorageType
+    {
+        SystemRam ,
+        VisualizationRam,
+
+
+    }
+}

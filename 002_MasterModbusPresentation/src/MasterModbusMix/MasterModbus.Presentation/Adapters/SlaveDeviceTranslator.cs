@@ -1,0 +1,92 @@
+using System;
+using MasterModbus.Application.BoundaryDataObjects;
+using MasterModbus.Domain;
+using ModbusProtocol = MasterModbus.Domain.ModbusProtocol;
+
+namespace MasterModbus.Presentation.Adapters
+{
+  internal sealed class SlaveDeviceTranslator
+  {
+    internal static Messages.SlaveDeviceData ToMasterContext(SlaveDeviceData data)
+    {
+      return new Messages.SlaveDeviceData(data.UniqueId,
+        data.Name,
+        ToMasterContext(data.Protocol),
+        data.Address,
+        data.InterfaceName,
+        data.AttemptCount,
+        data.ResponseTimeout,
+        data.Comment,
+        data.IsElderRegisterForward,
+        data.IsElderByteForward,
+        data.Variables);
+    }
+
+    internal static ProgramRelayFbd.Messages.SlaveDeviceData ToLogicContext(SlaveDeviceData data)
+    {
+      return new ProgramRelayFbd.Messages.SlaveDeviceData(data.UniqueId,
+        data.Name,
+        To1(data.Protocol),
+        data.Address,
+        data.InterfaceName,
+        data.AttemptCount,
+        data.ResponseTimeout,
+        data.Comment,
+        data.IsElderRegisterForward,
+        data.IsElderByteForward,
+        data.Variables);
+    }
+
+    internal static SlaveDeviceData FromLogicContext(ProgramRelayFbd.Messages.SlaveDeviceData data)
+    {
+      return new SlaveDeviceData(data.UniqueId,
+        data.Name,
+        data.InterfaceName,
+        data.Address,
+        data.Comment,
+        data.AttemptCount,
+        From(data.Protocol),
+        data.IsElderByteForward,
+        data.IsElderRegisterForward,
+        data.ResponseTimeout,
+        data.Variables);
+    }
+
+    private static ProgramRelayFbd.Messages.ModbusProtocol To1(ModbusProtocol protocol)
+    {
+      switch (protocol)
+      {
+        case ModbusProtocol.Rtu: return ProgramRelayFbd.Messages.ModbusProtocol.Rtu;
+        case ModbusProtocol.Ascii:
+          return ProgramRelayFbd.Messages.ModbusProtocol.Ascii;
+        default: throw new NotSupportedException();
+      }
+    }
+    
+    private static ModbusProtocol From(ProgramRelayFbd.Messages.ModbusProtocol protocol)
+    {
+      switch (protocol)
+      {
+        case ProgramRelayFbd.Messages.ModbusProtocol.Rtu:
+          return ModbusProtocol.Rtu;
+        case ProgramRelayFbd.Messages.ModbusProtocol.Ascii:
+          return ModbusProtocol.Ascii;
+        default: throw new NotSupportedException();
+      }
+    }
+
+    private static Messages.ModbusProtocol ToMasterContext(ModbusProtocol protocol)
+    {
+      switch (protocol)
+      {
+        case ModbusProtocol.None:
+          return Messages.ModbusProtocol.None;
+        case ModbusProtocol.Rtu:
+          return Messages.ModbusProtocol.Rtu;
+        case ModbusProtocol.Ascii:
+          return Messages.ModbusProtocol.Ascii;
+        default: throw new NotSupportedException();
+      }
+    }
+  }
+}

@@ -1,0 +1,47 @@
+namespace MasterModbus.Messages
+{
+    public enum ModbusFunction
+    {
+        None = 0,
+
+        /// <summary>
+        /// 0x01 Read Coils.
+        /// </summary>
+        OxO1 = 1,
+
+        /// <summary>
+        /// 0x02 Read Discrete Inputs.
+        /// </summary>
+        OxO2 = 2,
+
+        /// <summary>
+        /// 0x03  Read Holding.
+        /// </summary>
+        OxO3 = 3,
+
+        /// <summary>
+        /// 0x04 Read Input Registers.
+        /// </summary>
+        OxO4 = 4,
+
+        /// <summary>
+        /// 0x05 Write Single Coil.
+        /// </summary>
+        OxO5 = 5,
+
+        /// <summary>
+        /// 0x06 Write Holding Register.
+        /// </summary>
+        OxO6 = 6,
+
+        /// <summary>
+        /// 0x10 Write Multiple Registers.
+        /// </summary>
+        Ox1O = 7,
+
+        /// <summary>
+        /// 0x0F Write Multiple Coils.
+        /// </summary>
+        OxOf = 8
+    }
+}

@@ -1,0 +1,12 @@
+namespace MasterModbus.Messages
+{
+    public enum VariableType
+    {
+        None = 0,
+        Boolean = 1,
+        Byte = 2,
+        UInt = 3,
+        Long = 4,
+        Float = 5
+    }
+}

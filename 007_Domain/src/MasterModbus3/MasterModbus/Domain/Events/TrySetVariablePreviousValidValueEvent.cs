@@ -1,0 +1,11 @@
+namespace MasterModbus.Domain.Events
+{
+    using Jalmenex.General;
+
+    public sealed class TrySetVariablePreviousValidValueEvent : DomainEvent
+    {
+        internal TrySetVariablePreviousValidValueEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PasswordModule.ApplicationLayer
+{
+    public interface IPasswordControl
+    {
+        bool CanWritePassword { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PasswordModule.ApplicationLayer
+{
+    public interface IPasswordHostControl
+    {
+        void SetControl(IPasswordControl control);
+    }
+}

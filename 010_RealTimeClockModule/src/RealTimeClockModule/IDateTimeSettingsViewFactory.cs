@@ -1,0 +1,7 @@
+namespace RealTimeClockModule.ApplicationLayer
+{
+    public interface IDateTimeSettingsViewFactory
+    {
+        IDateTimeSettingsView CreateDateTimeSettingsView(DateTimeSettingsPresenter viewModel);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalmenex.STLang
+{
+    public struct CallingProcedureStack
+    {
+        public Obj CallingNetwork { get; set; }
+        public uint StackDepthBeforeCall { get; set; }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Jalmenex.STLang.FullDeviceIntegration
+{
+    internal static class LogicDatCreator
+    {
+        public static void CreateDatFile(string filePath,
+            ushort[] defaultAreaSizes, IEnumerable<byte> dataF)
+        {
+            if (File.Exists(filePath))
+            {
+                File.Delete(filePath);
+            }
+            using (var fileStream = File.Create(filePath))
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    var b = BitConverter.GetBytes(0);
+                    fileStream.Write(b, 0, 4);
+                }
+                for (int i = 0; i < 5; i++)
+                {
+                    var b = BitConverter.GetBytes(defaultAreaSizes[i]);
+                    fileStream.Write(b, 0, 2);
+                }
+
+                var useOperatingSystemFlags = BitConverter.GetBytes(Convert.ToUInt32(0));
+                fileStream.Write(useOperatingSystemFlags, 0, 2);
+
+                var rawByteCodeArray = dataF.ToArray();
+                fileStream.Write(rawByteCodeArray, 0, rawByteCodeArray.Length);
+            }
+        }
+    }
+}

@@ -1,0 +1,170 @@
+namespace Jalmenex.STLanguageFrontend.CompilerAdapter
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Text;
+
+    using Jalmenex.STLanguageFrontend.SourceModel;
+    using Jalmenex.STLanguageFrontend.SyntaxTree.Statements;
+    using Jalmenex.STLang;
+    using Jalmenex.STLang.Logging;
+
+    internal class CocorBuilder
+    {
+        private const string ErrorFormat = "{0}⨉{1}⨉{2}";
+
+        private SimulatorAdapter _cachedSimulator;
+
+        /// <summary>
+        /// Compiles given units of the program
+        /// </summary>
+        /// <param name="environment">Environment of the program</param>
+        /// <param name="units">Units to be compiled</param>
+        /// <param name="logger">Logger to log compilation steps</param>
+        /// <returns>Result of compilation</returns>
+        public (CompilationResult result, Target target, SymbolTable table) CompileProgram(ProgramEnvironment environment, IEnumerable<ICompilationUnit> units, ICompilationLogger logger)
+        {
+            var _logger = logger == null ? null : new CompilationLogger(logger);
+            var _units = units.ToArray();
+            var _p = new Parser(null, _logger);
+            var target = new Target();
+            var _f = new CodeGenerator(target, _logger);
+            var table = PredeclareFunctionsAdapter.DeclareFunctionsInSymbolTable(_units.Select(u => environment.GetFunction(u.Name)).NotNull(), target, _f, _p);
+            if (!_units.Any())
+            {
+                return (new CompilationResult(Enumerable.Empty<PCodeNetwork>(), Enumerable.Empty<ProgramError>()), target, table);
+            }
+            _p.tab = table;
+            _p.target = target;
+            _p.gen = new CodeGenerator(target, _logger);
+            var builder = new StringBuilder();
+            _p.errors.errorStream = new StringWriter(builder);
+            _p.errors.errMsgFormat = ErrorFormat;
+            foreach (var unit in _units)
+            {
+                _p.scanner = new Scanner(new MemoryStream(Encoding.UTF8.GetBytes(unit.SourceCode)));
+                _p.StandaloneProcedureDeclaration();
+            }
+            table.CloseScope();
+            var errors = GetErrors(_p, builder);
+            try
+            {
+                var (pointers, networks, stackSizes, _) = target.GetNetworksArea(table);
+                var networksPerUnit = SplitNetworks(pointers, networks, stackSizes, _units).ToArray();
+                try
+                {
+                    _p.tab.ShowAllSymbols();
+                    _p.gen.Decode();
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+                return (new CompilationResult(networksPerUnit, errors), target, table);
+            }
+            catch (InvalidOperationException)
+            {
+                return (new CompilationResult(Enumerable.Empty<PCodeNetwork>(), errors), target, table);
+            }
+        }
+
+        private IEnumerable<PCodeNetwork> SplitNetworks(uint[] pointers, byte[] networks, uint[] stackSizes, ICompilationUnit[] units)
+        {
+            var networksPerUnit = new List<PCodeNetwork>(pointers.Length);
+            var lastPointer = 0;
+            for (var i = 1; i <= pointers.Length - 1; i++)
+            {
+                if (i == pointers.Length)
+                {
+                    break;
+                }
+                var currentPointer = (int)pointers[i];
+                var networkPerUnit = new PCodeNetwork(
+                    i,
+                    networks.Skip(lastPointer).Take(currentPointer - lastPointer),
+                    (int)stackSizes[i - 1],
+                    units[i - 1].SourceFile);
+                lastPointer = currentPointer;
+                networksPerUnit.Add(networkPerUnit);
+            }
+            var networkPerLastProgram = new PCodeNetwork(
+                pointers.Length,
+                networks.Skip((int)pointers[pointers.Length - 1]),
+                (int)stackSizes[pointers.Length - 1],
+                units[pointers.Length - 1].SourceFile);
+            networksPerUnit.Add(networkPerLastProgram);
+            return networksPerUnit;
+        }
+
+        private IEnumerable<ProgramError> GetErrors(Parser parser, StringBuilder builder)
+        {
+            if (parser.errors.count <= 0)
+            {
+                return Enumerable.Empty<ProgramError>();
+            }
+            return builder.ToString()
+                .Split('\n')
+                .Where(l => !string.IsNullOrWhiteSpace(l))
+                .Select(CreateError);
+        }
+
+        private ProgramError CreateError(string l)
+        {
+            var splitedError = l.Split('⨉');
+            var line = int.Parse(splitedError[0]);
+            var collumns = int.Parse(splitedError[1]);
+            var length = 0;
+            var error =  "___" + splitedError[2].Trim() + "___";
+            return new ProgramError(length, line, collumns, 0, error, "");
+        }
+
+        /// <summary>
+        /// Simulates function compiled into network with number
+        /// </summary>
+        /// <param name="networkNumber">Number of the network (function)</param>
+        /// <param name="stack">Stack with input values for simulation</param>
+        /// <returns>Output value of the function</returns>
+        public IEnumerable<byte> SimulateFunction(int networkNumber, byte[] stack, (CompilationResult, Target, SymbolTable) compiledCode, Dictionary<int, string> networkToUnitName)
+        {
+            var (_, target, table) = compiledCode;
+            if (_cachedSimulator == null || !_cachedSimulator.IsUpToDate(target, table))
+            {
+                _cachedSimulator = new SimulatorAdapter(target, table);
+            }
+            return _cachedSimulator.SimulateFunction(networkNumber, stack, networkToUnitName);
+        }
+
+        private class CompilationLogger : ILogger
+        {
+            private readonly ICompilationLogger _logger;
+
+            /// <summary>
+            /// Default constructor
+            /// </summary>
+            /// <param name="logger">Logger to wrap</param>
+            public CompilationLogger(ICompilationLogger logger)
+            {
+                _logger = logger;
+            }
+
+            /// <summary>
+            /// Writes value
+            /// </summary>
+            /// <param name="value">Value to write</param>
+            public void Write(string value)
+            {
+                _logger.Write(value);
+            }
+
+            /// <summary>
+            /// Writes value and ends line
+            /// </summary>
+            /// <param name="value">Value to write</param>
+            public void WriteLine(string value)
+            {
+                _logger.WriteLine(value);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Jalmenex.STLanguageFrontend
+{
+    public interface ICompilationLogger
+    {
+        void Write(string value);
+
+        void WriteLine(string value);
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using Jalmenex.STLanguageFrontend.Properties;
+using Jalmenex.STLanguageFrontend.SyntaxTree.Statements;
+
+namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
+{
+    public class CycleFlowControlStatementAnalizer : IExpressionAnalizer
+    {
+        public  IEnumerable<ProgramError> Analize(SyntaxNode node, ProgramEnvironment environment)
+        {
+            var exitStatement = node.InnerNode as CycleFlowControlStatement;
+            if (exitStatement == null)
+                yield break;
+
+            if (IsWithinCycle(node))
+                yield break;
+
+            yield return new ProgramError(exitStatement, Resources.ProgramError_ExitMustBeWithinCycle, environment.SourceFile);
+        }
+
+        internal static bool IsWithinCycle(SyntaxNode node)
+        {
+            switch (node.InnerNode)
+            {
+                case WhileStatement _:
+                case RepeatStatement _:
+                case ForStatement _:
+                    return true;
+                default:
+                    return node.Parent != null && IsWithinCycle(node.Parent);
+            }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+namespace Jalmenex.STLanguageFrontend.SyntaxTree.Expressions
+{
+    public class NegationExpression : BaseExpression
+    {
+        private readonly IExpression _expression;
+
+        public NegationExpression(int offset, int length, int line, int column, IExpression expression) : base(offset, length, line, column)
+        {
+            _expression = expression;
+        }
+
+        public override IEnumerable<IExpression> Children
+        {
+            get
+            {
+                yield return _expression;
+            }
+        }
+
+        public override string ToString()
+        {
+            return $"-{_expression}";
+        }
+    }
+}

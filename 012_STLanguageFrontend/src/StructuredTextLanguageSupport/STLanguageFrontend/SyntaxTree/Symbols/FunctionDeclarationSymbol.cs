@@ -1,0 +1,31 @@
+using Jalmenex.STLanguageFrontend.SyntaxTree.Statements;
+
+namespace Jalmenex.STLanguageFrontend.SyntaxTree.Symbols
+{
+    public class FunctionDeclarationSymbol : IFunctionSymbol
+    {
+        public FunctionDeclarationSymbol(IFunction function, ICodeElement element, string sourceFile)
+        {
+            Function = function;
+            Offset = element.Offset;
+            Length = element.Length;
+            Line = element.Line;
+            Column = element.Column;
+            SourceFile = sourceFile;
+        }
+
+        public string Description => $"function: {Function.Name}: {Function.Type}";
+
+        public IFunction Function { get; }
+
+        public int Offset { get; }
+
+        public int Length { get; }
+
+        public int Line { get; }
+
+        public int Column { get; }
+
+        public string SourceFile { get; }
+    }
+}
