@@ -63,7 +63,7 @@ namespace Jalmenex.STEditor.Editor
             _cancellationTokenSource = new CancellationTokenSource();
             var cancellationToken = _cancellationTokenSource.Token;
 
-            await TaskEx.Delay(1000,cancellationToken);
+            await Task.Delay(1000,cancellationToken).ContinueWith(t => { });
 
             if (cancellationToken.IsCancellationRequested) return;
 

@@ -50,7 +50,7 @@ namespace Jalmenex.STEditor.Editor.Errors
 			var viewStart = textView.VisualLines.First().FirstDocumentLine.Offset;
 			var viewEnd = textView.VisualLines.Last().LastDocumentLine.EndOffset;
 
-			var visibleSegments = _errorSegments.FindOverlappingSegments( viewStart, viewEnd );
+			var visibleSegments = _errorSegments.FindOverlappingSegments( viewStart, viewEnd - viewStart );
 			var mergedSegments = MergeIntervals( visibleSegments.ToArray() );
 			var allHighlightedRectangles = mergedSegments.SelectMany( s => BackgroundGeometryBuilder.GetRectsForSegment( textView, s ) );
 

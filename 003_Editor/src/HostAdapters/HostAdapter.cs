@@ -20,6 +20,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using ICSharpCode.AvalonEdit;
 using NLog;
+using Function = STContext.Messages.Function;
 
 namespace Jalmenex.STEditor.HostAdapters
 {
@@ -260,13 +261,13 @@ namespace Jalmenex.STEditor.HostAdapters
 				new SourceDocument(f.SourceCode, f.Id.ToString())
 			);
 
-			_compilationModule.UpdateSources(sources);
-
 			foreach (var function in initializeFunctionsCommand.Functions)
 			{
 				var functionId = function.Id.ToString();
 				_hostFunctionsById[functionId] = function;
 			}
+
+			_compilationModule.UpdateSources(sources);
 
 			return SuccessfulResult.Instance;
 		}
@@ -385,7 +386,7 @@ namespace Jalmenex.STEditor.HostAdapters
 
 			if(type == StType.Int)
 			{
-				ret = DataType.Int;
+				ret = DataType.UdInt;
 			}
 			else if(type == StType.Real)
 			{
@@ -393,7 +394,7 @@ namespace Jalmenex.STEditor.HostAdapters
 			}
 			else if(type == StType.Bool)
 			{
-				ret = DataType.Bool;
+				ret = DataType.Boolean;
 			}
 			else if(type is ArrayType)
 			{
@@ -401,7 +402,7 @@ namespace Jalmenex.STEditor.HostAdapters
 			}
 			else
 			{
-				ret = DataType.Unknown;
+				ret = DataType.None;
 			}
 
 			return ret;

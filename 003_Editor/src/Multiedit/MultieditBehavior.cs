@@ -106,7 +106,7 @@ namespace Jalmenex.STEditor.Editor.Multiedit
 					.OfType<MultieditBehavior>()
 					.FirstOrDefault();
 
-			MultieditRenameService renameService = behavior._renameService;
+			MultieditRenameService renameService = behavior?._renameService;
 
 			if( behavior == null ||
 				text == null )

@@ -42,6 +42,28 @@ namespace MasterModbus.Messages
         /// <summary>
         /// 0x0F Write Multiple Coils.
         /// </summary>
-        OxOf = 8
+        OxOf = 8,
+
+        // Names the module (MasterModule) uses for the same values
+        NotDefined = None,
+        ReadCoil = OxO1,
+        ReadDiscreteInput = OxO2,
+        ReadHoldingRegisters = OxO3,
+        ReadInputRegisters = OxO4,
+        WriteSingleCoil = OxO5,
+        WriteSingleRegister = OxO6,
+        WriteMultipleRegisters = Ox1O,
+        WriteMultipleCoils = OxOf,
+
+        // Names the presentation (SlaveDevicePresenter) uses for the same values
+        Disabled = None,
+        ReadDigitalOutputs = OxO1,
+        ReadDigitalInputs = OxO2,
+        ReadAnalogOutputs = OxO3,
+        ReadAnalogInputs = OxO4,
+        ForceSingleDigitalOutput = OxO5,
+        PresetRegister = OxO6,
+        PresetRegistersInEvent = Ox1O,
+        ForceDigitalOutputsInEvent = OxOf
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-using Microsoft.Runtime.CompilerServices;
 
 using Nevron.UI.WinForm.Controls;
 
@@ -107,7 +106,7 @@ namespace RealTimeClockModule.ApplicationLayer
 
         public void ValidateData() { }
 
-        public void Dispose() { ((IDisposable)_mainControl).Dispose(); }
+        public void Dispose() { _dateTimeTimer.Dispose(); ((IDisposable)_mainControl).Dispose(); }
 
         public async Task ReadDateTimeAsync()
         {

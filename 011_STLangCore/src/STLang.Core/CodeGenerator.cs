@@ -380,16 +380,16 @@ namespace Jalmenex.STLang
                 }
             }
 
-            return new PCode(Op.NOT, "", 0);
+            return new PCode(Op.NOT_OP, "", 0);
         }
         
         public void UpdateNetworkAddress(uint pointer, uint networkNumber)
         {
             this._target.UpdateNetworkAddress(pointer, networkNumber);
         }
-        public uint AddNetwork(uint pointer, bool isEntryPoint, bool isMain)
+        public uint AddNetwork(uint pointer, bool isEntry, bool isMain = false)
         {
-            return this._target.AddNetwork(pointer, isEntryPoint, isMain);
+            return this._target.AddNetwork(pointer, isEntry, isMain);
         }
         public void InitializeNetworks(int networkCount)
         {

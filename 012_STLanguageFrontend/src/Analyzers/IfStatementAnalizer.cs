@@ -18,7 +18,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             {
                 var condition = elseIfStatement.Children.First(ch => ch.InnerNode is IExpression).Type;
                 if(condition != StType.Bool)
-                    yield return new ProgramError(ifStatement.Condition, Resources.ProgramError_ElsifConditionShouldBeOfBoolType, environment.SourceFile);
+                    yield return new ProgramError(((ElseIfStatement)elseIfStatement.InnerNode).Condition, Resources.ProgramError_ElsifConditionShouldBeOfBoolType, environment.SourceFile);
             }
         } 
     }

@@ -1,9 +1,11 @@
 using MasterModbus.Application;
 using MasterModbus.Application.BoundaryDataObjects;
 using MasterModbus.Domain;
+using VariableType = MasterModbus.Messages.VariableType;
+using ModbusFunction = MasterModbus.Messages.ModbusFunction;
 using MasterModbus.Presentation.Views;
 using MasterModbus.Presentation.Properties;
-using MVP;
+using MasterModbus.Presentation.MVP;
 using Nevron.UI.WinForm.Controls;
 using Jalmenex.ExternalInterfaces;
 using System;

@@ -89,7 +89,7 @@ namespace MasterModbus.Presentation.Adapters
 
         private void When(RemoteVariableNameChangedEvent ev)
         {
-            _variableComponent.ChangeVariableName(ev.Name, ev.VariableModelUId, ev.DeviceUniqueId);
+            _variableComponent.ChangeVariableName(ev.Name, ev.VariableUniqueId, ev.DeviceUniqueId);
 
             var vm = _bindableView.DeviceViewModel.SelectedVariable;
 

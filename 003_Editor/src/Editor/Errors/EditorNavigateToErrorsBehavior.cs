@@ -12,9 +12,9 @@ namespace Jalmenex.STEditor.Editor.Errors
     {
         public static readonly DependencyProperty ErrorCaretLocationProperty;
 
-        public static int GetErrorCaretLocation(DependencyObject obj) => (int)obj.GetValue(ErrorCaretLocationProperty);
+        public static TextLocation GetErrorCaretLocation(DependencyObject obj) => (TextLocation)obj.GetValue(ErrorCaretLocationProperty);
 
-        public static void SetErrorCaretLocation(DependencyObject obj, int value) => obj.SetValue(ErrorCaretLocationProperty, value);
+        public static void SetErrorCaretLocation(DependencyObject obj, TextLocation value) => obj.SetValue(ErrorCaretLocationProperty, value);
 
         static EditorNavigateToErrorBehavior()
         {

@@ -51,7 +51,7 @@ namespace STEditor.Transpiler
                     return fInvoke_.Name + "(" + CommaSeparatedExpressions(fInvoke_.Children) + ")";
 
                 case ArrayIndexInvocationExpression arrayAccess_:
-                    return arrayAccess_.Name + BracketExpressions(arrayAccess_.Children);
+                    return arrayAccess_.Name + BracketExpressions(arrayAccess_.InvocationExpressions);
 
                 case VariableStatement vars_:
                     return TranspileVariableBlock(vars_);
@@ -190,13 +190,15 @@ namespace STEditor.Transpiler
         private string TranspileFor(ForStatement fs)
         {
             string range;
-            if (fs.CounterVariable.Expression is Jalmenex.STLanguageFrontend.SyntaxTree.Expressions.IntegerExpression startvalue_ && startvalue_.Value != 0)
+            string step = fs.Iterator == null ? "" : ", " + Transpile(fs.Iterator);
+            string end = Transpile(fs.Limit) + (fs.Iterator is NegationExpression ? " - 1" : " + 1"); // TO includes the limit
+            if (!(fs.CounterVariable.Expression is Jalmenex.STLanguageFrontend.SyntaxTree.Expressions.IntegerExpression startvalue_ && startvalue_.Value == 0) || fs.Iterator != null)
             {
-                range = $"range({startvalue_.Value}, {Transpile(fs.Limit)})";
+                range = $"range({Transpile(fs.CounterVariable.Expression)}, {end}{step})";
             }
             else
             {
-                range = "range(" + Transpile(fs.Limit) + ")";
+                range = "range(" + end + ")";
             }
 
             var sb = new StringBuilder();
@@ -237,7 +239,7 @@ namespace STEditor.Transpiler
             _nestingLevel--;
             TranspileBody(rs.Body, sb);
             _nestingLevel++;
-            sb.AppendLine(NestingToSpaces(_nestingLevel) + "while " + Transpile(rs.Condition) + ":");
+            sb.AppendLine(NestingToSpaces(_nestingLevel) + "while not (" + Transpile(rs.Condition) + "):");
             TranspileBody(rs.Body, sb);
 
             return sb.ToString();
@@ -289,7 +291,7 @@ namespace STEditor.Transpiler
             var sb = new StringBuilder();
             sb.AppendLine(NestingToSpaces(_nestingLevel) + "def " + fs.Name + "(" + CommaSeparatedExpressions(fs.InputVariables.Variables.SelectMany(d => d.Variables)) + "):");
             _nestingLevel++;
-            foreach (var node in fs.Children)
+            foreach (var node in fs.Body.Prepend<ISyntaxNode>(fs.LocalVariables))
             {
                 sb.AppendLine(Transpile(node));
             }

@@ -147,7 +147,7 @@ namespace PluginUpdaterUI.ViewModels
             }
             catch(Exception)
             {
-                throw;
+                selectedPlugins.ForEach(p => p.Error = Properties.Resources.UpdatePluginError);
             }
             finally
             {

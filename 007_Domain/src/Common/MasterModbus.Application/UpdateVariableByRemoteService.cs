@@ -25,7 +25,7 @@ namespace MasterModbus.Application
             {
                 return;
             }
-            using (DomainEvents.RegisterHandler<RegisterChangedEvent>(
+            using (DomainEvents.RegisterHandler<VariableTypeChangedEvent>(
                 delegate { _slaveDeviceRepository.LoadByUniqueId(deviceGuid).IsModified = true; }))
             {
                 variable.Type = type;

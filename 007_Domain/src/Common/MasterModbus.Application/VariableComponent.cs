@@ -233,9 +233,9 @@ namespace MasterModbus.Application
             VariableRegister newRegister;
             var variableRegister = variable.Register;
             var modbusFunction = variable.Function;
-            ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out newRegister);
             try
             {
+                ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out newRegister);
                 using (DomainEvents.RegisterHandler<RegisterChangedEvent>(
                 delegate
                 {

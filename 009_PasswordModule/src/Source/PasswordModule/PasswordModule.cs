@@ -9,7 +9,7 @@ using PasswordModule.DomainLayer.Entities;
 using Jalmenex.ExternalInterfaces.BoundaryObjects;
 
 
-namespace PasswordModule
+namespace PasswordModule.Main
 {
     [Export(typeof(Jalmenex.ExternalInterfaces.Interfaces.IModule))]
     [ExportMetadata("ModuleName", "PasswordView")]

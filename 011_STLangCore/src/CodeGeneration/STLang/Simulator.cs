@@ -245,11 +245,11 @@ namespace Jalmenex.STLang
 
         private SimualtionResult MemoryToMemory()
         {
-            var destAddr = _target.GetCode(_programCounter - 2);
-            var sourceAddr = _target.GetCode(_programCounter - 4);
+            var destAddr = _target.GetCode(_programCounter - 4);
+            var sourceAddr = _target.GetCode(_programCounter - 2);
             if (_globalVariablesValues[destAddr].Count != _globalVariablesValues[sourceAddr].Count)
                 return SimualtionResult.ArrayIndexWrong;
-            _globalVariablesValues[destAddr] = _globalVariablesValues[sourceAddr];
+            _globalVariablesValues[destAddr] = new List<uint>(_globalVariablesValues[sourceAddr]);
             _programCounter += 2;
             return SimualtionResult.OK;
         }
@@ -329,7 +329,7 @@ namespace Jalmenex.STLang
             var array_index = _stack.Pop();
             uint tmp32 = _target.GetCode32(_programCounter - 6);
             ushort ushort1 = _target.GetCode(_programCounter - 2);
-            if ((ushort1 + array_index) < 2 || (ushort1 + array_index - 1) > ((tmp32 >> 16) & 0xFFFF))
+            if ((ushort1 + array_index) < 2 || array_index >= ((tmp32 >> 16) & 0xFFFF))
                 return SimualtionResult.ArrayIndexWrong;
             
             int i = Convert.ToInt32(ushort1 + array_index - 2);

@@ -480,7 +480,7 @@ namespace Jalmenex.STLang
                 {
                     while (arraySize == 0 && increment == 0 || increment < arraySize)
                     {
-                        result_addr = AddOp(Op.STACK_LOAD, 0, true);
+                        result_addr = AddOp(Op.STACK_LOAD, 0u, false);
                         increment++;
                     }
                 }
@@ -500,7 +500,7 @@ namespace Jalmenex.STLang
 
                     while (increment < arraySize)
                     {
-                        AddOp(Op.STACK_LOAD, 0, true);
+                        AddOp(Op.STACK_LOAD, 0u, false);
                         increment++;
                     }
                 }

@@ -49,7 +49,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
                 SlimUpdateUnit(
                     dependentUnit.SourceFile,
                     dependentUnit.SourceCode,
-                    _programBuilder.Parse(null, dependentUnit.AST, dependentUnit.SourceFile));
+                    _programBuilder.Parse(new[] { new SourceDocument(dependentUnit.SourceCode, dependentUnit.SourceFile) }).Single());
             }
         }
 
@@ -59,6 +59,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
 
             RemoveLocalUnit(fileName);
             _dependencyService.RemoveDependenciesOfUnit(unit);
+            _programBuilder.Analize(Enumerable.Empty<AbstractSyntaxTree>()); // drops the cached compile
 
             UpdatedDepenentUnits(unit);
         }
@@ -67,7 +68,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
         {
             RemoveCurrentFunctionsFromEnviorment(files);
 
-            var parsed = _programBuilder.Parse(files);
+            var parsed = _programBuilder.Parse(files).ToList();
 
             var analized = _programBuilder.Analize(parsed).ToList();
 
@@ -75,6 +76,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
             foreach (var tree in analized)
             {
                 var unit = CreateCompilationUnit(tree);
+                unit.AddErrors(_recursionDetectionAnalizer.Analize(CurrentUnits, unit));
                 _dependencyService.UpdateDependenciesOfUnit(unit);
                 AddUnit(unit);
                 RaiseUnitUpdated(unit, unit);
@@ -115,7 +117,6 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
                     {
                         _moduleEnviorment.RemoveFunctionFromScope(oldUnit.Name);
                     }
-                    _dependencyService.RemoveDependenciesOfUnit(oldUnit);
                 }
 
                 return unit;
@@ -148,7 +149,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
 
         public IEnumerable<ICompilationUnit> GetDependentUnits(string sourceFile)
         {
-            return _dependencyService.UnitsDependentOnFunction(sourceFile);
+            return _dependencyService.UnitsDependentOnFunction(_unitsRepository.GetUnit(sourceFile).Name);
         }
 
         public IEnumerable<ISymbol> SelectUnitUsages(string unitName)

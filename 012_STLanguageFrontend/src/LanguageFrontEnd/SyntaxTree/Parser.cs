@@ -844,8 +844,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
             {
                 try
                 {
-                    var token = Consume();
-                    var declOrAss = ParseStatement(token);
+                    var declOrAss = ParseStatement(Consume());
 
                     if (declOrAss is DeclarationStatement d)
                     {

@@ -18,7 +18,6 @@ namespace MasterModbus.Presentation.Details.Views
 		public SlaveDeviceTopView()
 		{
 			InitializeComponent();
-			components = new Container();
 			this._bindingSource = new BindingSource(components);
 			nTextBox1.DataBindings.Add("Text", this._bindingSource, "DeviceName", false,
 				DataSourceUpdateMode.OnValidation);

@@ -46,7 +46,7 @@ namespace MasterModbus.Presentation.Adapters
         internal void SortTreeNodesByDeviceName()
         {
             var treeNodes = GetTreeNode().Nodes;
-            _defaultTreeNodesState = treeNodes.Cast<NTreeNode>().ToList();
+            _defaultTreeNodesState = (_defaultTreeNodesState ?? new List<NTreeNode>()).Intersect(treeNodes.Cast<NTreeNode>()).Union(treeNodes.Cast<NTreeNode>()).ToList();
 
             treeNodes.Suspend();
             var sortedTreeNodes = _defaultTreeNodesState
@@ -61,7 +61,7 @@ namespace MasterModbus.Presentation.Adapters
         internal void SortTreeNodesByDefault()
         {
             var treeNodes = GetTreeNode().Nodes;
-            _defaultTreeNodesState = treeNodes.Cast<NTreeNode>().ToList();
+            _defaultTreeNodesState = (_defaultTreeNodesState ?? new List<NTreeNode>()).Intersect(treeNodes.Cast<NTreeNode>()).Union(treeNodes.Cast<NTreeNode>()).ToList();
             treeNodes.Suspend();
             treeNodes.Clear();
             treeNodes.AddRange(_defaultTreeNodesState.ToArray());

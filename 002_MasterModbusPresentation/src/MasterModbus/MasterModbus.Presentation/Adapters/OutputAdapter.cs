@@ -4,6 +4,8 @@ using System.Linq;
 using MasterModbus.Application;
 using MasterModbus.Application.BoundaryDataObjects;
 using MasterModbus.Domain;
+using VariableType = MasterModbus.Messages.VariableType;
+using ModbusFunction = MasterModbus.Messages.ModbusFunction;
 using MasterModbus.Messages.Events;
 using ProgramRelayFbd.Messages.Commands;
 using ProgramRelayFbd.Messages.Commands.Master;

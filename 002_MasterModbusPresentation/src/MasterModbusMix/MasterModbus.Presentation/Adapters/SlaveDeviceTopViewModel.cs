@@ -5,6 +5,7 @@ using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using MasterModbus.Application;
 using MasterModbus.Domain;
+using ModbusProtocol = MasterModbus.Messages.ModbusProtocol;
 using Nevron.UI.WinForm.Controls;
 using MasterModbus.Presentation.MVP;
 using MasterModbus.Presentation.Properties;

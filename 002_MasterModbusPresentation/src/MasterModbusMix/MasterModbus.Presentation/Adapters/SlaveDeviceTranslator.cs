@@ -1,7 +1,7 @@
 using System;
 using MasterModbus.Application.BoundaryDataObjects;
 using MasterModbus.Domain;
-using ModbusProtocol = MasterModbus.Domain.ModbusProtocol;
+using ModbusProtocol = MasterModbus.Messages.ModbusProtocol;
 
 namespace MasterModbus.Presentation.Adapters
 {
@@ -22,9 +22,9 @@ namespace MasterModbus.Presentation.Adapters
         data.Variables);
     }
 
-    internal static ProgramRelayFbd.Messages.SlaveDeviceData ToLogicContext(SlaveDeviceData data)
+    internal static Messages.SlaveDeviceData ToLogicContext(SlaveDeviceData data)
     {
-      return new ProgramRelayFbd.Messages.SlaveDeviceData(data.UniqueId,
+      return new Messages.SlaveDeviceData(data.UniqueId,
         data.Name,
         To1(data.Protocol),
         data.Address,
@@ -37,7 +37,7 @@ namespace MasterModbus.Presentation.Adapters
         data.Variables);
     }
 
-    internal static SlaveDeviceData FromLogicContext(ProgramRelayFbd.Messages.SlaveDeviceData data)
+    internal static SlaveDeviceData FromLogicContext(Messages.SlaveDeviceData data)
     {
       return new SlaveDeviceData(data.UniqueId,
         data.Name,
@@ -52,24 +52,24 @@ namespace MasterModbus.Presentation.Adapters
         data.Variables);
     }
 
-    private static ProgramRelayFbd.Messages.ModbusProtocol To1(ModbusProtocol protocol)
+    private static Messages.ModbusProtocol To1(ModbusProtocol protocol)
     {
       switch (protocol)
       {
-        case ModbusProtocol.Rtu: return ProgramRelayFbd.Messages.ModbusProtocol.Rtu;
+        case ModbusProtocol.Rtu: return Messages.ModbusProtocol.Rtu;
         case ModbusProtocol.Ascii:
-          return ProgramRelayFbd.Messages.ModbusProtocol.Ascii;
+          return Messages.ModbusProtocol.Ascii;
         default: throw new NotSupportedException();
       }
     }
     
-    private static ModbusProtocol From(ProgramRelayFbd.Messages.ModbusProtocol protocol)
+    private static ModbusProtocol From(Messages.ModbusProtocol protocol)
     {
       switch (protocol)
       {
-        case ProgramRelayFbd.Messages.ModbusProtocol.Rtu:
+        case Messages.ModbusProtocol.Rtu:
           return ModbusProtocol.Rtu;
-        case ProgramRelayFbd.Messages.ModbusProtocol.Ascii:
+        case Messages.ModbusProtocol.Ascii:
           return ModbusProtocol.Ascii;
         default: throw new NotSupportedException();
       }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using MasterModbus.Domain;
+using VariableType = MasterModbus.Messages.VariableType;
+using ModbusFunction = MasterModbus.Messages.ModbusFunction;
 using MasterModbus.Domain.Events;
 using MasterModbus.Presentation.MVP;
 using MasterModbus.Presentation.Properties;

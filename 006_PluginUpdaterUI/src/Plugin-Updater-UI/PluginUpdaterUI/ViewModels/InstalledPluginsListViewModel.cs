@@ -9,7 +9,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using ContentUpdater;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using PluginUpdaterUI.Messages;
 using PluginUpdaterUI.Properties;
 using PluginUpdaterUI.Views;
@@ -68,7 +68,7 @@ namespace PluginUpdaterUI.ViewModels
         
         private async Task PlaginStatusChanged(PluginStatusChangedMessage status)
         {
-            _statusChangedSync.Wait();
+            await _statusChangedSync.WaitAsync();
             try
             {
                 if (status.NewStatus == PluginStatus.Deleted)
@@ -155,7 +155,6 @@ namespace PluginUpdaterUI.ViewModels
                             return;
                         plugin.Error = Resources.UpdatePluginError;
                     }
-                    PluginsNotifyCount = Plugins.Count();
                 }
                 catch (Exception)
                 {

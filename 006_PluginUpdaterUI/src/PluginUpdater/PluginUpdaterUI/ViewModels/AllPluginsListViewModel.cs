@@ -132,7 +132,7 @@ namespace PluginUpdaterUI.ViewModels
       {
         var pluginStatusChangedMessage = new PluginStatusChangedMessage(id, plugin.IsInstalled
                                                                             ? PluginStatus.Updated
-                                                                            : PluginStatus.Added);
+                                                                            : PluginStatus.Installed);
         plugin.IsBusy = true;
         var result = await _client.Restore(new string[] { id });
         

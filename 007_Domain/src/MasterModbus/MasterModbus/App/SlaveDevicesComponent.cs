@@ -268,9 +268,9 @@ namespace MasterModbus.Application
 
         private void ChangeSlaveDeviceAddress(int address, SlaveDeviceModel slaveDevice)
         {
-            var deviceAddress = new DeviceAddress(address);
             try
             {
+                var deviceAddress = new DeviceAddress(address);
                 slaveDevice.Address = deviceAddress;
                 var slaveDeviceModel = this._hostAdapter.GetSlaveDeviceByUniqueId(slaveDevice.UniqueId);
                 this._hostAdapter.UpdateSlaveDevice(slaveDeviceModel.ChangeAddress(deviceAddress.Value));

@@ -11,7 +11,7 @@ namespace MasterModbus.Application
             // remove any whitespaces in variable names
             var enumerable = names.Select(n => n.Replace(" ", string.Empty)).ToList();
 
-            if (!enumerable.Any(n => string.Equals(n, baseName, System.StringComparison.CurrentCulture)))
+            if (!enumerable.Any(n => string.Equals(n, baseName.Replace(" ", string.Empty), System.StringComparison.CurrentCulture)))
             {
                 return baseName;
             }
@@ -29,7 +29,7 @@ namespace MasterModbus.Application
             // remove any whitespaces in variable names
             var enumerable = names.Select(n => n.Replace(" ", string.Empty)).ToList();
 
-            if (!enumerable.Any(n => string.Equals(n, baseNameWithIndex, System.StringComparison.CurrentCulture)))
+            if (!enumerable.Any(n => string.Equals(n, baseNameWithIndex.Replace(" ", string.Empty), System.StringComparison.CurrentCulture)))
             {
                 return baseNameWithIndex;
             }
@@ -40,8 +40,9 @@ namespace MasterModbus.Application
 
         private static int FindFreeIndexInNames(IEnumerable<string> namesWithoutWhitespaces, string baseName, int startIndex = 1)
         {
+            baseName = baseName.Replace(" ", string.Empty);
             var allNumbers = namesWithoutWhitespaces
-                .Where(n => Regex.IsMatch(n, $@"{baseName}-\d+", RegexOptions.Compiled))
+                .Where(n => Regex.IsMatch(n, $@"{Regex.Escape(baseName)}-\d+", RegexOptions.Compiled))
                 .Select((string n) => int.TryParse(n.Replace(baseName + "-", string.Empty), out var result) ? result : -1)
                 .Where(number => number >= 0).OrderBy(item=>item).ToList();
 

@@ -6,6 +6,8 @@ using Jalmenex.ExternalInterfaces;
 using Jalmenex.ExternalInterfaces.Interfaces;
 using MasterModbus.Data;
 using MasterModbus.Domain;
+using VariableType = MasterModbus.Messages.VariableType;
+using ModbusFunction = MasterModbus.Messages.ModbusFunction;
 using MasterModbus.Application;
 using MasterModbus.Presentation;
 using MasterModbus.Presentation.Adapters;

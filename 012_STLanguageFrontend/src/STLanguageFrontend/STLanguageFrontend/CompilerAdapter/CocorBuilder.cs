@@ -27,11 +27,11 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter
         public (CompilationResult result, Target target, SymbolTable table) CompileProgram(ProgramEnvironment environment, IEnumerable<ICompilationUnit> units, ICompilationLogger logger)
         {
             var _logger = logger == null ? null : new CompilationLogger(logger);
-            var _units = units.ToArray();
+            var _units = units.Where(u => environment.GetFunction(u.Name) != null).ToArray();
             var _p = new Parser(null, _logger);
             var target = new Target();
             var _f = new CodeGenerator(target, _logger);
-            var table = PredeclareFunctionsAdapter.DeclareFunctionsInSymbolTable(_units.Select(u => environment.GetFunction(u.Name)).NotNull(), target, _f, _p);
+            var table = PredeclareFunctionsAdapter.DeclareFunctionsInSymbolTable(_units.Select(u => environment.GetFunction(u.Name)).NotNull(), target, _f, _p, _logger);
             if (!_units.Any())
             {
                 return (new CompilationResult(Enumerable.Empty<PCodeNetwork>(), Enumerable.Empty<ProgramError>()), target, table);

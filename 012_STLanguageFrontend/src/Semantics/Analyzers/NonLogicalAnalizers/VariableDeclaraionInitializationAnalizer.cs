@@ -20,7 +20,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
         {
             var type = StType.TryGetDefaultTypes(d.Type);
             if(type == StType.Undefined)
-                yield return new ProgramError(d, string.Format(Resources.ProgramError_UnknownType, type.Name), environment.SourceFile);
+                yield return new ProgramError(d, string.Format(Resources.ProgramError_UnknownType, d.Type), environment.SourceFile);
             if(d.DefaultValue is not null && type != StType.Undefined && !IsLiteralOfType(type, d.DefaultValue))
                 yield return new ProgramError(d.DefaultValue, string.Format(Resources.ProgramError_DefaultValueMustBeLiteralOfType, type), environment.SourceFile);
         }
@@ -39,7 +39,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             if(parent is VariableStatement { Type: DeclarationType.Input})
                 yield return new ProgramError(ad, Resources.ProgramError_ArraysInSignatureAreNotSupported, environment.SourceFile);
             if(type == StType.Undefined)
-                yield return new ProgramError(ad, string.Format(Resources.ProgramError_UnknownType, type), environment.SourceFile);
+                yield return new ProgramError(ad, string.Format(Resources.ProgramError_UnknownType, ad.Type), environment.SourceFile);
             if(ad.Dimensions.Count > 1)
                 yield return new ProgramError(ad, Resources.ProgramError_ArrayHaveOnlyOneDimension, environment.SourceFile);
             foreach (var d in ad.Dimensions)

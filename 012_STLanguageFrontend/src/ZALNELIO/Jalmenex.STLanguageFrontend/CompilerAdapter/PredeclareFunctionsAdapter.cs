@@ -12,9 +12,9 @@ using ArrayType = Jalmenex.STLanguageFrontend.SyntaxTree.Statements.ArrayType;
 namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
 
     static class PredeclareFunctionsAdapter {
-        public static SymbolTable DeclareFunctionsInSymbolTable(IEnumerable<IFunction> declaredFunctions, Target target, Jalmenex.STLang.CodeGenerator generator, Parser parser) {
+        public static SymbolTable DeclareFunctionsInSymbolTable(IEnumerable<IFunction> declaredFunctions, Target target, Jalmenex.STLang.CodeGenerator generator, Jalmenex.STLang.Parser parser, Jalmenex.STLang.Logging.ILogger logger = null) {
             var functions = declaredFunctions.ToArray();
-            var symbolTable = new SymbolTable(target);
+            var symbolTable = new SymbolTable(target, logger);
 
             // Artifac necessary to create a valid network when called
             symbolTable.OpenScope("MainProc");
@@ -142,6 +142,9 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
             if (type == StType.Real && defaultValue is FloatExpression floatExpr) {
                 return new uint[] { ConvertFloatValue(floatExpr.Value) };
             }
+            if (type == StType.Real && defaultValue is IntegerExpression realIntExpr) {
+                return new uint[] { ConvertFloatValue(realIntExpr.Value) };
+            }
             if (type == StType.Bool && defaultValue is BooleanExpression boolExpr) {
                 return new uint[] { ConvertBoolValue(boolExpr.Value) };
             }
@@ -150,7 +153,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
                     return intExprList.Cast<IntegerExpression>().Select(d => d.Value).ToArray();
                 }
                 if (arrayType.ElementType == StType.Real && defaultValue is IList<IExpression> floatExprList) {
-                    return floatExprList.Cast<FloatExpression>().Select(d => d.Value).Select(ConvertFloatValue).ToArray();
+                    return floatExprList.Select(d => d is IntegerExpression i ? i.Value : ((FloatExpression)d).Value).Select(ConvertFloatValue).ToArray();
                 }
                 if (arrayType.ElementType == StType.Bool && defaultValue is IList<IExpression> boolExprList) {
                     return boolExprList.Cast<BooleanExpression>().Select(d => d.Value).Select(ConvertBoolValue).ToArray();

@@ -1,0 +1,7 @@
+namespace MasterModbus.Presentation.Adapters
+{
+    internal interface IRefreshVariableTable
+    {
+        void RefreshVariableTable();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace MasterModbus.Presentation.Adapters
+{
+    internal interface ISlaveDeviceNodeContainerFactory
+    {
+        SlaveDeviceNodeContainer ByDeviceUniqueId(Guid deviceUniqueId);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace MasterModbus.Presentation.Adapters
+{
+    internal interface IViewModelFactory<out T>
+    {
+        T ByDeviceUniqueId(Guid deviceUniqueId);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Jalmenex.STEditor.Messages
+{
+    class ErrorsChangedMessage
+    {
+    }
+}

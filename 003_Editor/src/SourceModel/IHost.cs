@@ -1,0 +1,6 @@
+namespace Jalmenex.STEditor.SourceModel
+{
+    internal interface IHost
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Jalmenex.STEditor.SourceModel
+{
+    internal interface INavigationHost
+    {
+        void RequestNavigationToFile(string file);
+    }
+}

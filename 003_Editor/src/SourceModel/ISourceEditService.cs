@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Jalmenex.STEditor.Editor;
+
+namespace Jalmenex.STEditor.SourceModel
+{
+    internal interface ISourceEditService
+    {
+        void UpdateSelectionsWithValue(IEnumerable<TextSelectionsInFile> selections, string value);
+    }
+}

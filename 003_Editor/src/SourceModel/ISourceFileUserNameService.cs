@@ -1,0 +1,7 @@
+namespace Jalmenex.STEditor.SourceModel
+{
+    internal interface ISourceFileUserNameService
+    {
+        string GetUserFriendlyName(string sourceFile);
+    }
+}

@@ -1,0 +1,13 @@
+namespace PluginUpdaterUI.Messages
+{
+    /// <summary>
+    /// What happened to a plug-in, told by one tab to the others
+    /// </summary>
+    public enum PluginStatus
+    {
+        Added,
+        Installed,
+        Updated,
+        Deleted
+    }
+}

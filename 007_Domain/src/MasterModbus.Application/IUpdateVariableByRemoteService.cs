@@ -1,0 +1,17 @@
+using System;
+
+namespace MasterModbus.Application
+{
+    /// <summary>
+    /// Обновляет команды по изменениям, пришедшим от хоста
+    /// </summary>
+    internal interface IUpdateVariableByRemoteService
+    {
+        void UpdateVariableType(VariableType type, Guid variableGuid, Guid deviceGuid);
+        void UpdateVariableRegister(uint register, int registerCount, Guid variableUniqueId, Guid deviceUniqueId);
+        void UpdateVariableFunction(ModbusFunction function, Guid variableUniqueId, Guid deviceUniqueId);
+        void UpdateVariableBit(uint bit, Guid variableUniqueId, Guid deviceUniqueId);
+        void UpdateVariableAddress(uint address, Guid variableUniqueId, Guid deviceUniqueId);
+        void UpdateVariableRegisterCount(int registerCount, Guid variableUniqueId, Guid deviceUniqueId);
+    }
+}

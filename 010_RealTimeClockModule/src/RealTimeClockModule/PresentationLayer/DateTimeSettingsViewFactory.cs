@@ -1,0 +1,9 @@
+using RealTimeClockModule.ApplicationLayer;
+
+namespace RealTimeClockModule.PresentationLayer
+{
+    public class DateTimeSettingsViewFactory : IDateTimeSettingsViewFactory
+    {
+        public IDateTimeSettingsView CreateDateTimeSettingsView(DateTimeSettingsPresenter viewModel) => new DateTimeSettingsView(viewModel);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Jalmenex.STLang
+{
+    public enum FunctionParameterType
+    {
+        All,
+        Input,
+        Internal
+    }
+}

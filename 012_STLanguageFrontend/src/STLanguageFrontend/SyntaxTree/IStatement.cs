@@ -1,0 +1,6 @@
+namespace Jalmenex.STLanguageFrontend.SyntaxTree
+{
+    public interface IStatement : ISyntaxNode
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Jalmenex.STLanguageFrontend.SyntaxTree
+{
+    public interface ISyntaxNode : ICodeElement
+    {
+        IEnumerable<ISyntaxNode> Children { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
+{
+    public enum VariableScope
+    {
+        None,
+        Local,
+        Public
+    }
+}
