@@ -28,7 +28,7 @@ namespace JalmenexHost
             switch (command)
             {
                 case DisplayWarningCommand warning:
-                    ShowMessage(warning.IsUnhandled ? warning.Exception.ToString() : warning.Exception.Message, MessageBoxButtons.OK,
+                    ShowMessage(warning.Exception.Message, MessageBoxButtons.OK,
                         warning.IsUnhandled ? JalmenexSystemImages.Error : JalmenexSystemImages.Exclamation);
                     return SuccessfulResult.Instance;
 

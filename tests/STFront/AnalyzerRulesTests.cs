@@ -93,6 +93,17 @@ namespace Tests.STFront
         public void FunctionSignatureAndFileRules(string source, string message, int line, int column)
             => AssertError(source, message, line, column);
 
+        [Fact]
+        public void FunctionNameDeclaredInAnotherUnit()
+        {
+            var module = CompilationModuleFactory.CreateModule();
+            module.AddNewSource("first", Header + "f := 1;\nend_function\n");
+            module.AddNewSource("second", Header + "f := 2;\nend_function\n");
+
+            var error = Assert.Single(module.Errors);
+            Assert.Equal(("Function is already declared.", 1, 10, "second"), (error.Message, error.Line, error.Column, error.SourceFile));
+        }
+
         [Theory]
         [InlineData("exit;\n", 3, 1)]
         [InlineData("continue;\n", 3, 1)]

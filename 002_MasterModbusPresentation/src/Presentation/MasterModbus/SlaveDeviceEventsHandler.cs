@@ -40,9 +40,9 @@ namespace MasterModbus.Presentation.Adapters
         {
             _updateVariableByRemoteService.UpdateVariableRegister(ev.NewRegisterValue, ev.NewRegisterCountValue, ev.VariableUniqueId, ev.DeviceUniqueId);
 
-            var vm = _bindableView.DeviceViewModel.SelectedVariable;
+            var vm = _bindableView.DeviceViewModel?.SelectedVariable;
 
-            if (!Equals(ev.VariableUniqueId, vm.VariableUniqueId))
+            if (vm == null || !Equals(ev.VariableUniqueId, vm.VariableUniqueId))
                 return;
 
             vm.Register = SlaveDevicePresenter.UpdateVariableViewModelByRegister(ev.NewRegisterValue, vm);
@@ -52,9 +52,9 @@ namespace MasterModbus.Presentation.Adapters
         {
             _updateVariableByRemoteService.UpdateVariableBit(ev.Bit, ev.VariableUniqueId, ev.DeviceUniqueId);
 
-            var variableViewModel = _bindableView.DeviceViewModel.SelectedVariable;
+            var variableViewModel = _bindableView.DeviceViewModel?.SelectedVariable;
 
-            if (!Equals(ev.VariableUniqueId, variableViewModel.VariableUniqueId))
+            if (variableViewModel == null || !Equals(ev.VariableUniqueId, variableViewModel.VariableUniqueId))
                 return;
 
             variableViewModel.Bit = SlaveDevicePresenter.UpdateVariableViewModelByBit(ev.Bit, variableViewModel);
@@ -65,9 +65,9 @@ namespace MasterModbus.Presentation.Adapters
             _updateVariableByRemoteService.UpdateVariableFunction(
                 VariableTranslator.FromLogicContext(ev.Function), ev.VariableUniqueId, ev.DeviceUniqueId);
 
-            var variableViewModel = _bindableView.DeviceViewModel.SelectedVariable;
+            var variableViewModel = _bindableView.DeviceViewModel?.SelectedVariable;
 
-            if (!Equals(ev.VariableUniqueId, variableViewModel.VariableUniqueId))
+            if (variableViewModel == null || !Equals(ev.VariableUniqueId, variableViewModel.VariableUniqueId))
                 return;
 
             variableViewModel.FunctionSelectedIndex = _slaveDevicePresenter
@@ -91,9 +91,9 @@ namespace MasterModbus.Presentation.Adapters
         {
             _variableComponent.ChangeVariableName(ev.Name, ev.VariableUniqueId, ev.DeviceUniqueId);
 
-            var vm = _bindableView.DeviceViewModel.SelectedVariable;
+            var vm = _bindableView.DeviceViewModel?.SelectedVariable;
 
-            if (!Equals(ev.VariableUniqueId, vm.VariableUniqueId))
+            if (vm == null || !Equals(ev.VariableUniqueId, vm.VariableUniqueId))
                 return;
 
             vm.Name = _slaveDevicePresenter.ChangeVariableName(ev.Name, vm).ToString();

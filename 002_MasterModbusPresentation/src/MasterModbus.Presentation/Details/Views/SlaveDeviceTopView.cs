@@ -60,6 +60,7 @@ namespace MasterModbus.Presentation.Details.Views
 				this.nComboBox1.Items.AddRange(value.InterfaceItems.Values);
 				this.nComboBox2.Items.Clear();
 				this.nComboBox2.Items.AddRange(value.ProtocolItems);
+				value.PropertyChanged += (sender, e) => this._bindingSource.ResetBindings(false); // Mono's BindingSource does not pass PropertyChanged on
 				this._bindingSource.DataSource = value;
 				this._bindingSource.ResetBindings(false);
 			}

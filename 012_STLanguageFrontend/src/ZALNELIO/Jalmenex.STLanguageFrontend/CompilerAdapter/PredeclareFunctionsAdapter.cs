@@ -12,7 +12,7 @@ using ArrayType = Jalmenex.STLanguageFrontend.SyntaxTree.Statements.ArrayType;
 namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
 
     static class PredeclareFunctionsAdapter {
-        public static SymbolTable DeclareFunctionsInSymbolTable(IEnumerable<IFunction> declaredFunctions, Target target, Jalmenex.STLang.CodeGenerator generator, Jalmenex.STLang.Parser parser, Jalmenex.STLang.Logging.ILogger logger = null) {
+        public static SymbolTable DeclareFunctionsInSymbolTable(IEnumerable<IFunction> declaredFunctions, Target target, Jalmenex.STLang.CodeGenerator generator, Jalmenex.STLang.Parser parser, Jalmenex.STLang.Logging.ILogger logger) {
             var functions = declaredFunctions.ToArray();
             var symbolTable = new SymbolTable(target, logger);
 
