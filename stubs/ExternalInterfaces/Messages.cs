@@ -44,10 +44,6 @@ namespace Jalmenex.ExternalInterfaces
     /// <summary>The device could not be reached.</summary>
     public class DeviceOfflineException : Exception
     {
-        public DeviceOfflineException()
-        {
-        }
-
         public DeviceOfflineException(string message)
             : base(message)
         {

@@ -55,21 +55,9 @@ namespace Nevron.UI.WinForm.Controls
         public NListBoxItem(string text, int imageIndex, bool checkBox, int indent, Size imageSize)
         {
             Text = text;
-            ImageIndex = imageIndex;
-            CheckBox = checkBox;
-            Indent = indent;
-            ImageSize = imageSize;
         }
 
         public string Text { get; }
-
-        public int ImageIndex { get; }
-
-        public bool CheckBox { get; }
-
-        public int Indent { get; }
-
-        public Size ImageSize { get; }
 
         public override string ToString() => Text;
     }

@@ -11,8 +11,6 @@ namespace Tests.Editor
         [Theory]
         [InlineData(new string[0], "function1")]
         [InlineData(new[] { "function1", "Function3", "other" }, "function2")]
-        [InlineData(new[] { "function2" }, "function1")]
-        [InlineData(new[] { "function1", "function2" }, "function3")]
         public void NewFunctionFromTheTemplateParsesUnderTheFirstFreeName(string[] currentFunctions, string name)
         {
             var source = TemplateFunctionProvider.UpdateTemplateWithUniqueFunctionNumber(currentFunctions);

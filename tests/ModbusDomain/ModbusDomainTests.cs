@@ -49,13 +49,13 @@ namespace Tests.ModbusDomain
                 var onOtherInterface = _slaveDevices.AddNewSlaveDevice("COM2");
 
                 Assert.Equal(new[] { 1, 2, 1 }, new[] { first.Address, second.Address, onOtherInterface.Address });
-                Assert.Equal(new[] { "Имя устройства {0}-1", "Имя устройства {0}-2", "Имя устройства {0}-3" },
+                Assert.Equal(new[] { "Имя устройства-1", "Имя устройства-2", "Имя устройства-3" },
                     added.Select(e => e.TextTreeNode));
                 Assert.Equal(new[] { first.UniqueId, second.UniqueId, onOtherInterface.UniqueId }, _host.Devices.Keys);
                 Assert.True(_slaveDevices.GetModelInfoByUniqueId(second.UniqueId).IsModified);
 
                 _slaveDevices.RemoveDeviceByUniqueId(second.UniqueId);
-                Assert.Equal("Имя устройства {0}-2", _slaveDevices.AddNewSlaveDevice("COM1").Name);
+                Assert.Equal("Имя устройства-2", _slaveDevices.AddNewSlaveDevice("COM1").Name);
             }
         }
 

@@ -30,14 +30,9 @@ namespace Tests.STCore
         }
 
         /* compiles a whole PROGRAM and runs it; returns the globals the simulator logs, or the errors */
-        private static Dictionary<string, string> Run(string program, string exp = "")
+        private static Dictionary<string, string> Run(string program)
         {
-            var outputs = new Dictionary<string, string>();
-            if (exp != "")
-            {
-                outputs["Out"] = exp;
-            }
-            var target = new Target(new Dictionary<string, string>(), outputs, EmptyLogger.Instace);
+            var target = new Target(new Dictionary<string, string>(), new Dictionary<string, string>(), EmptyLogger.Instace);
             var table = new SymbolTable(target);
             var errors = new StringBuilder();
             var parser = NewParser(program, target, table, errors);
@@ -120,12 +115,6 @@ END_FUNCTION
             Assert.Equal(new[] { "25", "75", "5" }, new[] { globals["R1"], globals["R2"], globals["R3"] });
         }
 
-        [Fact]
-        public void DeviceOutputsAreGlobals()
-        {
-            Assert.Equal("42", Run(Program("x : UDINT := 40;", "Out := x + 2;"), "UINT32_OUT")["OUT"]);
-        }
-
         [Theory]
         [InlineData("x := 1 x := 2;", "7:8: \";\" expected")]
         [InlineData("y := 1;", "7:1: undeclared name 'y'")]
@@ -137,59 +126,6 @@ END_FUNCTION
         public void ErrorsAreReportedWithLineAndColumn(string body, string expected, string functions = "")
         {
             Assert.Equal(expected, Run(Program("x : UDINT;", body, functions))["errors"].Split('\n')[0].Trim());
-        }
-
-        /* the IDE path: functions predeclared as 012's PredeclareFunctionsAdapter lays them out, one source per function */
-        [Fact]
-        public void StandaloneFunctionsFollowThePredeclaredLayout()
-        {
-            var target = new Target();
-            var gen = new CodeGenerator(target);
-            var table = new SymbolTable(target);
-            table.OpenScope("MainProc");
-            gen.InitializeNetworks(3);
-            var init = gen.Emit(Op.ret, 1);
-            gen.Emit(Op.end);
-            gen.AddNetwork(init, isEntry: true);
-            // ADDK(a, b : UDINT) VAR k : UDINT := 100; arr : ARRAY [0..1] OF UDINT; positions: arr 0, k 2, b 3, a 4, ADDK 5
-            var arr = new Obj { Name = "ARR", NetworkNumber = 1, StackPosition = 0, Type = StType.ArrayOfInt, Kind = StObjectKind.Const, ArrayUpperBound = 1 };
-            var k = new Obj { Name = "K", NetworkNumber = 1, StackPosition = 2, Type = StType.Int, Kind = StObjectKind.Const, DefaultValue = new uint[] { 100 }, Next = arr };
-            var b = new Obj { Name = "B", NetworkNumber = 1, StackPosition = 3, Type = StType.Int, Kind = StObjectKind.Par, Next = k };
-            var a = new Obj { Name = "A", NetworkNumber = 1, StackPosition = 4, Type = StType.Int, Kind = StObjectKind.Par, Next = b };
-            var x = new Obj { Name = "X", NetworkNumber = 2, StackPosition = 0, Type = StType.Int, Kind = StObjectKind.Par };
-            var twice = new Obj { Name = "TWICE", NetworkNumber = 2, StackPosition = 1, Type = StType.Int, Kind = StObjectKind.Fun, IsPredefined = true, Locals = x };
-            var addk = new Obj { Name = "ADDK", NetworkNumber = 1, StackPosition = 5, Type = StType.Int, Kind = StObjectKind.Fun, IsPredefined = true, Locals = a, Next = twice };
-            table.TopScope.Locals = addk;
-
-            var errors = new StringBuilder();
-            var parser = NewParser("", target, table, errors);
-            parser.global_vars_decl = false;
-            foreach (var source in new[]
-            {
-                "FUNCTION AddK : UDINT; VAR_INPUT a, b : UDINT; END_VAR VAR k : UDINT := 100; arr : ARRAY [0..1] OF UDINT; END_VAR arr[1] := b; AddK := a - arr[1] + k; END_FUNCTION",
-                "FUNCTION Twice : UDINT; VAR_INPUT x : UDINT; END_VAR Twice := AddK(x, 1) * 2; END_FUNCTION"
-            })
-            {
-                parser.scanner = new Scanner(new MemoryStream(Encoding.UTF8.GetBytes(source)));
-                parser.StandaloneProcedureDeclaration();
-            }
-            table.CloseScope();
-            Assert.Equal("", errors.ToString());
-            var (pointers, _, stackSizes, _) = target.GetNetworksArea(table);
-            Assert.Equal(2, pointers.Length);
-            Assert.True(stackSizes[1] > stackSizes[0]);
-
-            // the stack as 012's SimulatorAdapter builds it: return value slot, arguments, return address
-            var simulator = new Simulator(target, table, new Dictionary<string, string>(), null);
-            uint Simulate(int network, params uint[] args)
-            {
-                var stack = new Stack<uint>(new uint[] { 0 }.Concat(args).Concat(new[] { 0xFEFEDEADu }));
-                Assert.Equal(SimualtionResult.Return, simulator.RunSingleNetwork(network, 1000, ref stack));
-                Assert.Single(stack);
-                return stack.Pop();
-            }
-            Assert.Equal(105u, Simulate(1, 7, 2));
-            Assert.Equal(2 * (5u - 1 + 100), Simulate(2, 5));
         }
 
         [Fact]

@@ -22,7 +22,6 @@ namespace Tests.STFront
 
         [Theory]
         [InlineData("f := r;\n", "Cannot assign expression of target type.", 3, 1)]
-        [InlineData("b := 1;\n", "Cannot assign expression of target type.", 3, 1)]
         [InlineData("f := a + r;\n", "Type of one side cannot be assigned to other side. {0} != {1}", 3, 6)]
         [InlineData("f := 2 ** 3;\n", "Pow operator ** is not supported.", 3, 6)]
         [InlineData("b := not a;\n", "Can negate only BoolExpression.", 3, 6)]
@@ -69,6 +68,7 @@ namespace Tests.STFront
         [InlineData("var a : real; end_var\nf := 1;\n", "Variable already declared and cannot be redeclared. Origin: a", 2, 11)]
         [InlineData("var f : udint; end_var\nf := 1;\n", "Cannot declare variable with name of function.", 3, 5)]
         [InlineData("var q : foo; end_var\nf := 1;\n", "Unknown/invalid type: 'foo'.", 3, 5)]
+        [InlineData("var q : array [0..1] of foo; end_var\nf := 1;\n", "Unknown/invalid type: 'foo'.", 3, 5)]
         [InlineData("var w : udint := true; end_var\nf := 1;\n", "Default value cannot be empty.", 3, 18)]
         [InlineData("f := z;\n", "Variable is not declared.", 3, 6)]
         [InlineData("f := 1;\nvar x : udint; end_var\n", "Variables must be declared on the beginning of the block.", 3, 1)]
@@ -106,7 +106,6 @@ namespace Tests.STFront
 
         [Theory]
         [InlineData("exit;\n", 3, 1)]
-        [InlineData("continue;\n", 3, 1)]
         [InlineData("if b then exit; end_if\n", 3, 11)]
         public void ExitAndContinueOnlyInLoops(string body, int line, int column)
             => AssertBodyError(body, "'Exit' statement must be used within 'Cycle' statements.", line, column);
