@@ -13,13 +13,7 @@ namespace Jalmenex.ExternalInterfaces
     {
         bool IsModified { get; set; }
 
-        IModelInfo ParentModelInfo { get; }
-
         INodeContainer CreateNodeContainer(IModuleHost host);
-
-        IEnumerable<IParameter> GetDeviceParameters(IDeviceParameterFactory parameterFactory);
-
-        IList<IModelInfo> GetModelChildren();
     }
 
     /// <summary>What the IDE shows for a node of its device tree: TopControl above, Content below.</summary>
@@ -29,15 +23,9 @@ namespace Jalmenex.ExternalInterfaces
 
         Control Content { get; }
 
-        void UpdateTreeNodeText();
-
-        void UpdateModelFromParameters(out string error);
-
         NTreeNode GetTreeNode();
 
         IModelInfo GetModelInfo();
-
-        void ValidateData();
     }
 
     public interface INodeContainerFactory

@@ -83,7 +83,7 @@ namespace JalmenexHost
     }
 
     /// <summary>The project's slave devices and their variables as the logic context holds them.</summary>
-    public class LogicContext : ICommandProcessor
+    public class LogicContext
     {
         public LogicContext(string deviceDescription)
         {

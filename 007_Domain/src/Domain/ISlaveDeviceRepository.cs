@@ -12,8 +12,6 @@ internal interface ISlaveDeviceRepository
 
     SlaveDeviceModel LoadByUniqueId(Guid uniqueId);
 
-    SlaveDeviceModel LoadByAddress(int address);
-
     SlaveDeviceModel LoadByVariableUniqueId(Guid variableModelUId);
 
     IEnumerable<SlaveDeviceModel> LoadAll();

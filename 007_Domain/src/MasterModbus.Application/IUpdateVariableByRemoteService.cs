@@ -11,7 +11,5 @@ namespace MasterModbus.Application
         void UpdateVariableRegister(uint register, int registerCount, Guid variableUniqueId, Guid deviceUniqueId);
         void UpdateVariableFunction(ModbusFunction function, Guid variableUniqueId, Guid deviceUniqueId);
         void UpdateVariableBit(uint bit, Guid variableUniqueId, Guid deviceUniqueId);
-        void UpdateVariableAddress(uint address, Guid variableUniqueId, Guid deviceUniqueId);
-        void UpdateVariableRegisterCount(int registerCount, Guid variableUniqueId, Guid deviceUniqueId);
     }
 }

@@ -41,9 +41,9 @@ namespace MasterModbus.Presentation.MVP
             _errors[propertyName] = error;
         }
 
-        protected void RemoveError(string propertyName)
+        protected bool RemoveError(string propertyName)
         {
-            _errors.Remove(propertyName);
+            return _errors.Remove(propertyName);
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ namespace PluginUpdaterUI.Messages
     /// </summary>
     public enum PluginStatus
     {
-        Added,
         Installed,
         Updated,
         Deleted

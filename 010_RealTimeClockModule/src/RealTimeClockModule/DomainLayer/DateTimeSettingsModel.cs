@@ -1,7 +1,6 @@
 using Jalmenex.ExternalInterfaces;
 using Jalmenex.ExternalInterfaces.Interfaces;
 using System;
-using System.Collections.Generic;
 
 namespace RealTimeClockModule.DomainLayer
 {
@@ -12,7 +11,6 @@ namespace RealTimeClockModule.DomainLayer
         public DateTimeSettingsModel(INodeContainerFactory nodeContainerFactory)
         {
             _factory = nodeContainerFactory ?? throw new ArgumentNullException(paramName: nameof(nodeContainerFactory));
-            ParentModelInfo = null;
             TimeZone = TimeZoneInfo.Local;
             DateTime = DateTime.Now;
         }
@@ -27,19 +25,7 @@ namespace RealTimeClockModule.DomainLayer
         #region IModelInfo
         public bool IsModified { get => false; set { } }
 
-        public IModelInfo ParentModelInfo { get; }
-
         public INodeContainer CreateNodeContainer(IModuleHost host) => _factory.CreateNodeContainer(model: this, host: host);
-
-        public IEnumerable<IParameter> GetDeviceParameters(IDeviceParameterFactory parameterFactory)
-        {
-            yield break;
-        }
-
-        public IList<IModelInfo> GetModelChildren()
-        {
-            return new List<IModelInfo>(0);
-        }
         #endregion IModelInfo
 
         #region Private

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
+using MasterModbus.Presentation.MVP;
 
 namespace MasterModbus.Presentation.Adapters
 {
-  public sealed class VariableViewModel : INotifyPropertyChanged, IDataErrorInfo
+  public sealed class VariableViewModel : BaseViewModelWithDataAnnotation
   {
-    private readonly Dictionary<string, string> _errors = new Dictionary<string, string>();
     private string _name;
     private List<string> _typeValues = new List<string>();
     private List<string> _functionValues = new List<string>();
@@ -33,8 +32,6 @@ namespace MasterModbus.Presentation.Adapters
       DeviceUniqueId = deviceUniqueId;
     }
 
-    public event PropertyChangedEventHandler PropertyChanged;
-
     public Guid VariableUniqueId { get; }
     public Guid DeviceUniqueId { get; }
 
@@ -57,19 +54,15 @@ namespace MasterModbus.Presentation.Adapters
     public bool ByChangingVisible { get => _byChangingVisible; set => Set(ref _byChangingVisible, value, nameof(ByChangingVisible)); }
     public bool RegisterCountTextBoxVisible { get => _registerCountTextBoxVisible; set => Set(ref _registerCountTextBoxVisible, value, nameof(RegisterCountTextBoxVisible)); }
 
-    public string Error => string.Join(Environment.NewLine, _errors.Values);
-
-    public string this[string columnName] => _errors.TryGetValue(columnName, out var error) ? error : string.Empty;
-
     public void SetErrorMessage(string propertyName, string message)
     {
-      _errors[propertyName] = message;
+      SetError(propertyName, message);
       OnPropertyChanged(propertyName);
     }
 
     public void RemoverErrorMessage(string propertyName)
     {
-      if (_errors.Remove(propertyName))
+      if (RemoveError(propertyName))
         OnPropertyChanged(propertyName);
     }
 
@@ -80,11 +73,6 @@ namespace MasterModbus.Presentation.Adapters
 
       field = value;
       OnPropertyChanged(propertyName);
-    }
-
-    private void OnPropertyChanged(string propertyName)
-    {
-      PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
   }
 }

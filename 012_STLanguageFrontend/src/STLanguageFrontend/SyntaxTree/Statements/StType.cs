@@ -47,14 +47,6 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
 
         public bool AreEquivalent(StType type) => this == type || ((object)type != null && type.IsBaseTypeOf(this));
 
-        public override bool Equals(object obj) => ReferenceEquals(this, obj);
-
-        public override int GetHashCode() => Name.GetHashCode();
-
-        public static bool operator ==(StType left, StType right) => left?.Equals(right) ?? (object)right == null;
-
-        public static bool operator !=(StType left, StType right) => !(left == right);
-
         public override string ToString() => Name;
     }
 }
