@@ -37,11 +37,14 @@ end_var
     for i := 1 to n by 2 do
         arr[i] := i;
     end_for
+    for i := 2 to 1 by -1 do
+        sum := sum - i;
+    end_for
     repeat
         n := n - 1;
     until n < 1
     end_repeat
-end_function", "def sum(n):\n    arr = [1, 2, 3]\n\n\n    sum = 0\n    for i in range(2 + 1):\n        sum = sum + arr[i]\n\n    for i in range(1, n + 1, 2):\n        arr[i] = i\n\n    n = n - 1\n    while not (n < 1):\n        n = n - 1\n\n    return sum\n\n\n")]
+end_function", "def sum(n):\n    arr = [1, 2, 3]\n\n\n    sum = 0\n    for i in range(2 + 1):\n        sum = sum + arr[i]\n\n    for i in range(1, n + 1, 2):\n        arr[i] = i\n\n    for i in range(2, 1 - 1, -1):\n        sum = sum - i\n\n    n = n - 1\n    while not (n < 1):\n        n = n - 1\n\n    return sum\n\n\n")]
         public void TranspilesAFunctionToPython(string source, string python)
         {
             var tokens = new Lexer(source).Lex().Where(t => t.Type != TokenType.Comment).ToArray();

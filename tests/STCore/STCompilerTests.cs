@@ -88,14 +88,14 @@ namespace Tests.STCore
         {
             var functions = @"
 FUNCTION Pick : UDINT;
-VAR_INPUT
-    n : UDINT;
-    scale : REAL;
-END_VAR
 VAR
     t : ARRAY [1..3] OF UDINT := [10, 20];
     u : ARRAY [1..3] OF UDINT;
     k : UDINT := 3;
+END_VAR
+VAR_INPUT
+    n : UDINT;
+    scale : REAL;
 END_VAR
     t[3] := k * 10;
     u := t;

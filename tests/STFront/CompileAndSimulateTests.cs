@@ -56,6 +56,7 @@ namespace Tests.STFront
         [InlineData("udint; var_input a : udint; end_var var r : udint;", "if a > 10 then r := 1; elsif a > 3 then r := 2; else r := 3; end_if\ncase a of 1, 2: r := r + 10; 3..6: r := r + 20; else r := r + 30; end_case\nf := r;", 1, 13)]
         [InlineData("udint; var_input n : udint; end_var var i, s : udint;", "s := 0;\nfor i := 0 to n by 2 do s := s + i; end_for\nwhile s > 5 do s := s - 7; if s < 20 then exit; end_if end_while\nrepeat s := s + 1; until s mod 5 = 0 end_repeat\nf := s;", 10, 20)]
         [InlineData("udint; var_input a : udint; end_var var i, s : udint;", "s := 0;\nfor i := 1 to a do if i mod 2 = 0 then continue; end_if s := s + i; end_for\nf := s;", 9, 25)]
+        [InlineData("udint; var k : udint; end_var var_input n : udint;", "k := n + 1;\nf := k;", 3, 4)]
         [InlineData("udint; var_input a : udint;", "f := 1;\nif a > 5 then f := 2; return; end_if\nf := 3;", 9, 2)]
         [InlineData("udint; var_input i : udint; end_var var x : array [1..4] of udint := [10, 20, 30];", "x[4] := x[i] + x[1];\nf := x[4] - x[2];", 3, 20)]
         [InlineData("udint; var_input a : udint; end_var var b : udint;", "b := 0;\nb.3 := a.1;\nb.0 := true;\nf := b;", 6, 9)]

@@ -63,6 +63,21 @@ namespace Tests.STFront
         }
 
         [Fact]
+        public void RenamingAFunctionToTheCalledNameReanalysesItsCallers()
+        {
+            var module = Load(Twice, Inc.Replace("inc", "other"));
+            Assert.Contains("f0 3:14 Function is not declared.", Errors(module));
+            var updated = new List<string>();
+            module.UnitUpdated += (s, e) => updated.Add(e.Unit.SourceFile);
+
+            module.UpdateUnit("f1", Inc);
+
+            Assert.Empty(module.Errors);
+            Assert.Equal(new[] { "f1", "f0" }, updated);
+            Assert.Equal(2, module.CompileProgram().CompiledNetworks.Count());
+        }
+
+        [Fact]
         public void DependentUnitKeepsItsParseErrorsOnceWhenACalleeChanges()
         {
             var module = Load(Inc, Twice.Replace("inc(y);", "inc(y)"));

@@ -191,7 +191,7 @@ namespace STEditor.Transpiler
         {
             string range;
             string step = fs.Iterator == null ? "" : ", " + Transpile(fs.Iterator);
-            string end = Transpile(fs.Limit) + " + 1"; // TO includes the limit
+            string end = Transpile(fs.Limit) + (step.StartsWith(", -") ? " - 1" : " + 1"); // TO includes the limit, counting up or down
             if (!(fs.CounterVariable.Expression is Jalmenex.STLanguageFrontend.SyntaxTree.Expressions.IntegerExpression startvalue_ && startvalue_.Value == 0) || fs.Iterator != null)
             {
                 range = $"range({Transpile(fs.CounterVariable.Expression)}, {end}{step})";

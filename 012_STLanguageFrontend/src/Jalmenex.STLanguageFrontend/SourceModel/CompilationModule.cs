@@ -116,6 +116,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
                     if (unit.Name != oldUnit.Name)
                     {
                         _moduleEnviorment.RemoveFunctionFromScope(oldUnit.Name);
+                        UpdatedDepenentUnits(unit);
                     }
                 }
 
