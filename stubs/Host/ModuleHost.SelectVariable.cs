@@ -43,7 +43,7 @@ namespace JalmenexHost
             ClientSize = new Size(300, 320);
             StartPosition = FormStartPosition.CenterParent;
             List = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
-            List.Items.AddRange(variables.Select(variable => (object)variable.Name).ToArray());
+            List.Items.AddRange(variables.Select(variable => (object)(variable.Name ?? "")).ToArray());
             List.DoubleClick += (sender, e) => DialogResult = DialogResult.OK;
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
             var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
