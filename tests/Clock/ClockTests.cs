@@ -63,7 +63,17 @@ namespace Tests.Clock
                 run.Find<ComboBox>("TimeZoneBox").SelectedItem = OtherZone;
 
                 Assert.Equal(OtherZone, presenter.TimeZone);
-                Assert.Equal(before + (OtherZone.BaseUtcOffset - TimeZoneInfo.Local.BaseUtcOffset), presenter.DateTime);
+                Assert.Equal(before + (OtherZone.GetUtcOffset(DateTime.UtcNow) - TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow)), presenter.DateTime);
+
+                var summer = TimeZoneInfo.GetSystemTimeZones().First(zone => zone.IsDaylightSavingTime(DateTime.UtcNow));
+                before = presenter.DateTime;
+                run.Find<ComboBox>("TimeZoneBox").SelectedItem = summer;
+                Assert.Equal(before + (summer.GetUtcOffset(DateTime.UtcNow) - OtherZone.GetUtcOffset(DateTime.UtcNow)), presenter.DateTime);
+
+                var twin = TimeZoneInfo.GetSystemTimeZones().First(zone => zone.GetUtcOffset(DateTime.UtcNow) == summer.GetUtcOffset(DateTime.UtcNow) && !zone.Equals(summer));
+                run.Find<ComboBox>("TimeZoneBox").SelectedItem = twin;
+                Assert.Equal(twin, presenter.TimeZone);
+                Assert.Equal(before + (summer.GetUtcOffset(DateTime.UtcNow) - OtherZone.GetUtcOffset(DateTime.UtcNow)), presenter.DateTime);
             }
         }
 

@@ -64,6 +64,7 @@ namespace RealTimeClockModule.ApplicationLayer
                     var millisecondsDelta = GetTimeZoneMillisecondsOffset(value, _dateTimeModel.TimeZone);
                     if (Math.Abs(millisecondsDelta) < 1)
                     {
+                        _dateTimeModel.TimeZone = value;
                         return;
                     }
 
@@ -76,12 +77,12 @@ namespace RealTimeClockModule.ApplicationLayer
 
         private static double GetTimeZoneMillisecondsOffset(TimeZoneInfo first, TimeZoneInfo second)
         {
-            if (first.BaseUtcOffset.Equals(second.BaseUtcOffset))
+            if (first.GetUtcOffset(DateTime.UtcNow).Equals(second.GetUtcOffset(DateTime.UtcNow)))
             {
                 return 0;
             }
 
-            return first.BaseUtcOffset.TotalMilliseconds - second.BaseUtcOffset.TotalMilliseconds;
+            return first.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds - second.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds;
         }
 
         public Control TopControl { get; }
