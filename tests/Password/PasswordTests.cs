@@ -88,7 +88,7 @@ namespace Tests.Password
                 run.Click("ChangeButton");
 
                 Assert.StartsWith("Старый пароль введен неверно", run.Host.Messages.Single());
-                Assert.True(run.Find<Button>("ResetButton").Enabled);
+                Assert.Equal(string.Empty, run.Find<TextBox>("OldPasswordBox").Text);
                 device.SetPassword(string.Empty, "old");
             }
         }

@@ -17,12 +17,12 @@ namespace PasswordModule.PresentationLayer
 
         public bool CanWritePassword
         {
-            get { return ResetButton.Enabled && ChangeButton.Enabled; }
+            get { return ResetButton.Enabled || ChangeButton.Enabled; }
             set
             {
                 if (IsDisposed) return;
-                ResetButton.Enabled = value;
-                ChangeButton.Enabled = value;
+                ResetButton.Enabled = value && !string.IsNullOrEmpty(ResetPasswordBox.Text);
+                ChangeButton.Enabled = value && !string.IsNullOrEmpty(OldPasswordBox.Text) && IsNewPasswordConfirmed;
             }
         }
 
@@ -48,7 +48,7 @@ namespace PasswordModule.PresentationLayer
 
         private void OnConfirmOrNewPasswordBoxTextChanged(object sender, EventArgs e)
         {
-            ChangeButton.Enabled = IsNewPasswordConfirmed;
+            ChangeButton.Enabled = !string.IsNullOrEmpty(OldPasswordBox.Text) && IsNewPasswordConfirmed;
 
             if (string.IsNullOrEmpty(NewPasswordBox.Text) || string.IsNullOrEmpty(ConfirmPasswordBox.Text))
             {
@@ -56,7 +56,7 @@ namespace PasswordModule.PresentationLayer
                 return;
             }
 
-            if (ChangeButton.Enabled)
+            if (IsNewPasswordConfirmed)
             {
                 ErrorProvider.SetError(ConfirmPasswordBox, "");
                 return;
@@ -78,7 +78,7 @@ namespace PasswordModule.PresentationLayer
         private bool IsNewPasswordConfirmed
         {
             get { return !string.IsNullOrEmpty(NewPasswordBox.Text)
-                    && string.Equals(NewPasswordBox.Text, ConfirmPasswordBox.Text, StringComparison.CurrentCulture); }
+                    && string.Equals(NewPasswordBox.Text, ConfirmPasswordBox.Text, StringComparison.Ordinal); }
         }
     }
 }

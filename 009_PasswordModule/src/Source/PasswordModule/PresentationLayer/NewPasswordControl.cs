@@ -45,7 +45,7 @@ namespace PasswordModule.PresentationLayer
         private void OnNewAndConfrimTextChanged(object sender, EventArgs e)
         {
             WriteButton.Enabled = !string.IsNullOrEmpty(NewPasswordBox.Text)
-                && string.Equals(NewPasswordBox.Text, ConfirmPasswordBox.Text, StringComparison.CurrentCulture);
+                && string.Equals(NewPasswordBox.Text, ConfirmPasswordBox.Text, StringComparison.Ordinal);
 
             if (string.IsNullOrEmpty(NewPasswordBox.Text) || string.IsNullOrEmpty(ConfirmPasswordBox.Text))
             {
