@@ -62,7 +62,7 @@ namespace STLangExample
                 Console.WriteLine($"{unit.Name}({string.Join(", ", values)}) = {FromWord(unit.Output, BitConverter.ToUInt32(output, 0))}");
                 return 0;
             }
-            catch (InvalidOperationException e)
+            catch (Exception e) when (e is InvalidOperationException || e is FormatException || e is OverflowException)
             {
                 Console.WriteLine("simulation error: " + e.Message);
                 return 1;
