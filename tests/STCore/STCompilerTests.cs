@@ -30,7 +30,7 @@ namespace Tests.STCore
         }
 
         /* compiles a whole PROGRAM and runs it; returns the globals the simulator logs, or the errors */
-        private static Dictionary<string, string> Run(string program)
+        private static Dictionary<string, string> Run(string program, Dictionary<string, string> values = null)
         {
             var target = new Target(new Dictionary<string, string>(), new Dictionary<string, string>(), EmptyLogger.Instace);
             var table = new SymbolTable(target);
@@ -42,7 +42,7 @@ namespace Tests.STCore
                 return new Dictionary<string, string> { { "errors", errors.ToString().Trim() } };
             }
             var log = new TextLogger();
-            Assert.Equal(SimualtionResult.EndPrg, new Simulator(target, table, null, log).Run(100000));
+            Assert.Equal(SimualtionResult.EndPrg, new Simulator(target, table, values, log).Run(100000));
             return log.Text.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(l => l.Split('=')).ToDictionary(p => p[0], p => p[1]);
         }
@@ -72,11 +72,17 @@ namespace Tests.STCore
         // bit access: read and write
         [InlineData("x : UDINT := 5; b : BOOL;", "b := x.2 AND NOT x.1;", "B", "True")]
         [InlineData("x : UDINT := 5;", "x.0 := FALSE; x.4 := TRUE;", "X", "20")]
+        // bits of a number with the top bit set (integers are logged signed)
+        [InlineData("x : UDINT := 5;", "x.31 := TRUE;", "X", "-2147483643")]
+        [InlineData("x : UDINT := 5;", "x := -x; x.1 := FALSE;", "X", "-7")]
+        [InlineData("x : UDINT := 5; b : BOOL;", "x := -x; b := x.31 AND x.0;", "B", "True")]
         // arrays: global elements, global copy (MEMTOMEM)
         [InlineData("a : ARRAY [2..4] OF UDINT := [1, 2, 3]; i : UDINT;", "FOR i := 2 TO 4 DO a[i] := a[i] * 10 + i; END_FOR;", "A", "12;23;34;")]
         [InlineData("a : ARRAY [0..2] OF UDINT := [1, 2, 3]; b : ARRAY [0..2] OF UDINT;", "b := a; a[0] := 9;", "B", "1;2;3;")]
         // predefined functions
         [InlineData("r : UDINT;", "r := SHL(3, 2) + SHR(16, 4) + CD32(8) + DC32(2) + BOOL_TO_UDINT(TRUE);", "R", "21")]
+        [InlineData("r : UDINT;", "r := DC32(31);", "R", "-2147483648")]
+        [InlineData("x : UDINT := 5; r : UDINT;", "x := -x; r := CD32(x);", "R", "31")]
         [InlineData("f : REAL;", "f := SEL(TRUE, 1.0, 2) + ABS(-3.5) + POW(2, 3) + UDINT_TO_REAL(REAL_TO_UDINT(2.7));", "F", "15.50000")]
         public void ProgramComputesTheExpectedGlobal(string vars, string body, string name, string expected)
         {
@@ -113,6 +119,12 @@ END_FUNCTION
             var globals = Run(Program("r1, r2, r3 : UDINT;", "r1 := Twice(1); r2 := Twice(3); r3 := Pick(7, 1) + 5;", functions));
 
             Assert.Equal(new[] { "25", "75", "5" }, new[] { globals["R1"], globals["R2"], globals["R3"] });
+        }
+
+        [Fact]
+        public void GivenValuesOfIntegerGlobalsMayBeNegative()
+        {
+            Assert.Equal("-3", Run(Program("x : UDINT;", "x := x + 2;"), new Dictionary<string, string> { { "X", "-5" } })["X"]);
         }
 
         [Theory]

@@ -63,7 +63,7 @@ namespace Jalmenex.STLang
                     switch (s.Type)
                     {
                         case StType.Integer:
-                            _globalVariablesValues[_globalVariablesValues.Count - 1][0] = Convert.ToUInt32(valueString);
+                            _globalVariablesValues[_globalVariablesValues.Count - 1][0] = (uint)Convert.ToInt64(valueString);
                             break;
                         case StType.Boolean:
                             _globalVariablesValues[_globalVariablesValues.Count - 1][0] = Convert.ToUInt32(Convert.ToBoolean(valueString));
@@ -565,7 +565,7 @@ namespace Jalmenex.STLang
 
 
             var pos = Convert.ToInt32(_stack.Pop()) ;
-            var number = Convert.ToInt32(_stack.Pop());
+            var number = (int)_stack.Pop();
             _stack.Push(Convert.ToUInt32(1 & (number >> pos)));
             _programCounter += 2;
             return SimualtionResult.OK;
@@ -579,11 +579,11 @@ namespace Jalmenex.STLang
 
             var value = Convert.ToInt32(_stack.Pop() & 1) ;
             var pos = Convert.ToInt32(_stack.Pop() & 0x1f) ;
-            var number = Convert.ToInt32(_stack.Pop());
+            var number = (int)_stack.Pop();
             if (value == 0)
-                _stack.Push(Convert.ToUInt32(number & ~(1 << pos)));
+                _stack.Push((uint)(number & ~(1 << pos)));
             else
-                _stack.Push(Convert.ToUInt32(number | (1 << pos)));
+                _stack.Push((uint)(number | (1 << pos)));
             _programCounter += 2;
             return SimualtionResult.OK;
         }
@@ -591,7 +591,7 @@ namespace Jalmenex.STLang
         {
             if (_stack.Count < 2)
                 return SimualtionResult.StackCorruption;
-            var right = Convert.ToInt32(_stack.Pop());
+            var right = (int)_stack.Pop();
             var left = _stack.Pop();
             _stack.Push(left << right);
             _programCounter += 2;
@@ -602,7 +602,7 @@ namespace Jalmenex.STLang
         {
             if (_stack.Count < 2)
                 return SimualtionResult.StackCorruption;
-            var right = Convert.ToInt32(_stack.Pop());
+            var right = (int)_stack.Pop();
             var left = _stack.Pop();
             _stack.Push(left >> right);
             _programCounter += 2;
@@ -613,8 +613,8 @@ namespace Jalmenex.STLang
         {
             if (_stack.Count < 1)
                 return SimualtionResult.StackCorruption;
-            var val = Convert.ToInt32(_stack.Pop());
-            _stack.Push(Convert.ToUInt32(1 << val));
+            var val = (int)_stack.Pop();
+            _stack.Push((uint)(1 << val));
             _programCounter += 2;
             return SimualtionResult.OK;
         }
@@ -623,7 +623,7 @@ namespace Jalmenex.STLang
         {
             if (_stack.Count < 1)
                 return SimualtionResult.StackCorruption;
-            var val = Convert.ToInt32(_stack.Pop());
+            var val = _stack.Pop();
 
             uint code = 0;
             for (; val > 0; val >>= 1) code++;
@@ -918,7 +918,7 @@ namespace Jalmenex.STLang
                         case StType.ArrayOfInteger:
                             _logger.Write(_globalVariablesNames[i].Name + "=");
                             foreach (var value in _globalVariablesValues[i])
-                                _logger.Write($"{value};");
+                                _logger.Write($"{(int)value};");
                             _logger.WriteLine("");
                             break;
                         case StType.ArrayOfBoolean:
