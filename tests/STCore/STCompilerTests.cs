@@ -127,6 +127,23 @@ END_FUNCTION
             Assert.Equal("-3", Run(Program("x : UDINT;", "x := x + 2;"), new Dictionary<string, string> { { "X", "-5" } })["X"]);
         }
 
+        [Fact]
+        public void RecursionCheckEndsOnACallCycleThatMissesTheStartingFunction()
+        {
+            var a = new Obj { Name = "A", Kind = StObjectKind.Procedure };
+            var b = new Obj { Name = "B", Kind = StObjectKind.Procedure };
+            var c = new Obj { Name = "C", Kind = StObjectKind.Procedure };
+            a.Next = b;
+            b.Next = c;
+            a.CallingProcedureStackInfo = new List<CallingProcedureStack> { new CallingProcedureStack { CallingNetwork = b } };
+            b.CallingProcedureStackInfo = new List<CallingProcedureStack> { new CallingProcedureStack { CallingNetwork = c } };
+            c.CallingProcedureStackInfo = new List<CallingProcedureStack> { new CallingProcedureStack { CallingNetwork = b } };
+            var table = new SymbolTable(new Target()) { TopScope = new Obj { Kind = StObjectKind.Scope, Locals = a } };
+
+            Assert.False(table.HasInnerRecursionCheck(a, "A"));
+            Assert.True(table.CheckForRecursion());
+        }
+
         [Theory]
         [InlineData("x := 1 x := 2;", "7:8: \";\" expected")]
         [InlineData("y := 1;", "7:1: undeclared name 'y'")]

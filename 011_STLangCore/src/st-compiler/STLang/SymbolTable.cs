@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Jalmenex.STLang.Logging;
 
 namespace Jalmenex.STLang
@@ -231,14 +232,16 @@ namespace Jalmenex.STLang
             return false;
         }
 
-        public bool HasInnerRecursionCheck(Obj current, string name)
+        public bool HasInnerRecursionCheck(Obj current, string name, HashSet<Obj> visited = null)
         {
             if (current.CallingProcedureStackInfo == null) return false;
+            visited = visited ?? new HashSet<Obj>();
+            if (!visited.Add(current)) return false;
             foreach (var callingProcedure in current.CallingProcedureStackInfo)
             {
                 if (callingProcedure.CallingNetwork.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
                     return true;
-                if (HasInnerRecursionCheck(callingProcedure.CallingNetwork, name))
+                if (HasInnerRecursionCheck(callingProcedure.CallingNetwork, name, visited))
                     return true;
             }
             return false;
