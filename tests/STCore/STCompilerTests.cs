@@ -144,6 +144,14 @@ END_FUNCTION
             Assert.True(table.CheckForRecursion());
         }
 
+        [Fact]
+        public void EmitWithA16BitOperandRecordsOpcodeAndOperandLength()
+        {
+            var gen = new CodeGenerator(new Target());
+            gen.Emit(Op.ENTER, (ushort)0);
+            Assert.Equal(4u, gen.PreviousComandLength);
+        }
+
         [Theory]
         [InlineData("x := 1 x := 2;", "7:8: \";\" expected")]
         [InlineData("y := 1;", "7:1: undeclared name 'y'")]

@@ -177,7 +177,7 @@ namespace Jalmenex.STLang
             }
 
             this.ProgramCounter = pc;
-            this.PreviousComandLength = 2;
+            this.PreviousComandLength = 4;
             return pc;
         }
 
