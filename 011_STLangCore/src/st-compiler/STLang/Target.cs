@@ -173,7 +173,7 @@ namespace Jalmenex.STLang
                 var offset = Push(_op, 2);
                 if (StartPrg == 0)
                     StartPrg = offset;
-                _logger.WriteLine(string.Format(" -> {0:X} u32/{1:x}/ {2}", prmPointer, Convert.ToString(operation), prm));
+                _logger.WriteLine(string.Format(" -> {0:X} u32/{1:x}/ {2}", prmPointer, prm, Convert.ToString(operation)));
                 return prmPointer;
             }
             else
@@ -398,7 +398,7 @@ namespace Jalmenex.STLang
                         _k = 0;
                         break;
                     }
-                    find = (ret[i - 1] == 0xFFFFFFFF);
+                    find |= (ret[i - 1] == 0xFFFFFFFF);
                 }
                 if (!find)
                     break;
