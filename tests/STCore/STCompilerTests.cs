@@ -30,7 +30,7 @@ namespace Tests.STCore
         }
 
         /* compiles a whole PROGRAM and runs it; returns the globals the simulator logs, or the errors */
-        private static Dictionary<string, string> Run(string program, Dictionary<string, string> values = null)
+        private static Dictionary<string, string> Run(string program, Dictionary<string, string> values = null, SimualtionResult result = SimualtionResult.EndPrg)
         {
             var target = new Target(new Dictionary<string, string>(), new Dictionary<string, string>(), EmptyLogger.Instace);
             var table = new SymbolTable(target);
@@ -42,7 +42,7 @@ namespace Tests.STCore
                 return new Dictionary<string, string> { { "errors", errors.ToString().Trim() } };
             }
             var log = new TextLogger();
-            Assert.Equal(SimualtionResult.EndPrg, new Simulator(target, table, values, log).Run(100000));
+            Assert.Equal(result, new Simulator(target, table, values, log).Run(100000));
             return log.Text.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(l => l.Split('=')).ToDictionary(p => p[0], p => p[1]);
         }
@@ -125,6 +125,14 @@ END_FUNCTION
         public void GivenValuesOfIntegerGlobalsMayBeNegative()
         {
             Assert.Equal("-3", Run(Program("x : UDINT;", "x := x + 2;"), new Dictionary<string, string> { { "X", "-5" } })["X"]);
+        }
+
+        [Theory]
+        [InlineData("r := a[i];")]
+        [InlineData("a[i] := 1;")]
+        public void GlobalArrayIndexOutOfRangeStopsTheSimulation(string body)
+        {
+            Run(Program("a : ARRAY [1..4] OF UDINT; i : UDINT := 9; r : UDINT;", body), null, SimualtionResult.ArrayIndexWrong);
         }
 
         [Fact]

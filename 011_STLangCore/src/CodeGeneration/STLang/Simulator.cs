@@ -284,6 +284,8 @@ namespace Jalmenex.STLang
             var addr = _target.GetCode(_programCounter - 2);
             var val = _stack.Pop();
             var adr = _stack.Pop();
+            if (adr >= _globalVariablesValues[addr].Count)
+                return SimualtionResult.ArrayIndexWrong;
             _globalVariablesValues[addr][(int)adr] = val;
             _programCounter += 2;
             return SimualtionResult.OK;
@@ -304,6 +306,8 @@ namespace Jalmenex.STLang
         private SimualtionResult RLoad()
         {
             var adr = _target.GetCode(_programCounter - 2);
+            if (_stack.Peek() >= _globalVariablesValues[adr].Count)
+                return SimualtionResult.ArrayIndexWrong;
             var index = Convert.ToInt32(_stack.Pop());
             _stack.Push(_globalVariablesValues[adr][index]);
             _programCounter += 2;
