@@ -172,14 +172,10 @@ namespace STEditor.Transpiler
 
             string SimpleDeclaration()
             {
-                if (d.DefaultValue == null)
-                {
-                    return "";
-                }
                 var sb = new StringBuilder();
                 foreach (var expression in d.Variables)
                 {
-                    sb.AppendLine(NestingToSpaces(_nestingLevel) + expression.Name + " = " + Transpile(d.DefaultValue));
+                    sb.AppendLine(NestingToSpaces(_nestingLevel) + expression.Name + " = " + (d.DefaultValue == null ? DefaultValue(d.Type) : Transpile(d.DefaultValue)));
                 }
                 return sb.ToString();
             }
@@ -216,9 +212,10 @@ namespace STEditor.Transpiler
 
         private string TranspileProgram(ProgramStatement ps)
         {
-            _nestingLevel = -1;
+            _nestingLevel--;
             var sb = new StringBuilder();
             TranspileBody(ps.Children, sb);
+            _nestingLevel++;
             return sb.ToString();
         }
 
@@ -291,6 +288,7 @@ namespace STEditor.Transpiler
             var sb = new StringBuilder();
             sb.AppendLine(NestingToSpaces(_nestingLevel) + "def " + fs.Name + "(" + CommaSeparatedExpressions(fs.InputVariables.Variables.SelectMany(d => d.Variables)) + "):");
             _nestingLevel++;
+            sb.AppendLine(NestingToSpaces(_nestingLevel) + fs.Name + " = " + DefaultValue(fs.Type.Value));
             foreach (var node in fs.Body.Prepend<ISyntaxNode>(fs.LocalVariables))
             {
                 sb.AppendLine(Transpile(node));
@@ -319,6 +317,8 @@ namespace STEditor.Transpiler
             }
             return nodes.Select(n => this.Transpile(n)).Aggregate((p, c) => p + ", " + c);
         }
+
+        private static string DefaultValue(string type) => StType.TryGetDefaultTypes(type) == StType.Bool ? "False" : StType.TryGetDefaultTypes(type) == StType.Real ? "0.0" : "0";
 
         private static string NestingToSpaces(int nestingLevel) => nestingLevel <= 0 ? "" : Enumerable.Repeat("    ", nestingLevel).Aggregate((p, c) => p + c);
     }
