@@ -28,6 +28,7 @@ namespace Jalmenex.STEditor
             var functionNumbers = matches // get 'name numbers'
                 .Select(m => m.Groups[1])
                 .Select(g => int.Parse(g.Value))
+                .Where(n => n > 0) // numbering starts at 1
                 .Distinct()
                 .OrderBy(n => n)
                 .ToArray();
