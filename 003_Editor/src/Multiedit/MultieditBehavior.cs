@@ -312,13 +312,15 @@ namespace Jalmenex.STEditor.Editor.Multiedit
 			base.OnAttached();
 
 			AssociatedObject.DocumentChanged += OnDocumentChanged;
+			OnDocumentChanged( AssociatedObject, EventArgs.Empty );
 		}
 
 		protected override void OnDetaching()
 		{
 			base.OnDetaching();
 
-			DataObject.RemovePastingHandler( AssociatedObject, OnPaste );
+			AssociatedObject.DocumentChanged -= OnDocumentChanged;
+			DetachFromEditEvents();
 			AssociatedObject.TextArea.TextView.BackgroundRenderers.Remove( _renderer );
 			_renderer = null;
 			_selectionSegments?.Clear();

@@ -41,7 +41,7 @@ namespace Jalmenex.STEditor.Editor.Multiedit
 			}
 			catch( Exception )
 			{
-				return ( oldText, segment );
+				return ( null, segment ); // not a valid new text: the selection reaches past the segment
 			}
 		}
 

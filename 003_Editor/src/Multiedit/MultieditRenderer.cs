@@ -46,9 +46,9 @@ namespace Jalmenex.STEditor.Editor.Multiedit
 				foreach( var segment in SelectionSegments )
 				{
 					geoBuilder.AddSegment( textView, segment );
-					var geometry = geoBuilder.CreateGeometry();
-					drawingContext.DrawGeometry( backgroundBrush, null, geometry );
+					geoBuilder.CloseFigure();
 				}
+				drawingContext.DrawGeometry( backgroundBrush, null, geoBuilder.CreateGeometry() );
 			}
 		}
 	}
