@@ -116,7 +116,7 @@ namespace Jalmenex.STEditor.Editor.Errors
 				}
 				else if( peek.EndOffset < arr[ i ].EndOffset )
 				{
-					peek.EndOffset = arr[ i ].EndOffset;
+					peek = new ErrorSegment( peek.StartOffset, arr[ i ].EndOffset - peek.StartOffset ); // a copy: the stored segment keeps its range
 					stack.Pop();
 					stack.Push( peek );
 				}

@@ -38,6 +38,8 @@ namespace Jalmenex.STEditor.Editor.Errors
         {
             AssociatedObject.TextArea.TextView.BackgroundRenderers.Remove(_renderer);
             _renderer = new ErrorRenderer(AssociatedObject.Document);
+            if (Errors != null)
+                _renderer.Errors = Errors;
             AssociatedObject.TextArea.TextView.BackgroundRenderers.Add(_renderer);
         }
 
