@@ -49,6 +49,11 @@ namespace PluginUpdaterUI.ViewModels
                     NoPluginsDescription = Properties.Resources.NoUpdatePluginsDescription;
                 }
             }
+            catch (Exception)
+            {
+                NoPluginsTitle = Properties.Resources.NoUpdatePluginsTitle;
+                NoPluginsDescription = Properties.Resources.NoUpdatePluginsDescription;
+            }
             finally
             {
                 IsProgressVisible = System.Windows.Visibility.Hidden;
