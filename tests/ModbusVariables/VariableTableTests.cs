@@ -157,6 +157,10 @@ namespace Tests.ModbusVariables
             Get<ComboBox>("registerCountComboBox").SelectedIndex = 1;
             Assert.NotEmpty(Errors.GetError(Get<Control>("registerCountComboBox")));
             Assert.Equal((65535u, 1), (Variables(_fan)[0].Register, Variables(_fan)[0].RegisterCount));
+
+            Presenter.ConvertToFunctionIndex(-1, View.DeviceViewModel.SelectedVariable, View.DeviceViewModel, View);
+            Assert.NotEmpty(View.DeviceViewModel.SelectedVariable["FunctionSelectedIndex"]);
+            Assert.Equal(ModbusFunction.OxO3, Variables(_fan)[0].Function);
         }
 
         [Fact]
@@ -200,6 +204,9 @@ namespace Tests.ModbusVariables
         private ListView List => Get<ListView>("listView");
 
         private VariableTableView View => (VariableTableView)List.Parent;
+
+        private MasterModbus.Presentation.Adapters.SlaveDevicePresenter Presenter => (MasterModbus.Presentation.Adapters.SlaveDevicePresenter)typeof(VariableTableView)
+            .GetField("_presenter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(View);
 
         private ErrorProvider Errors => (ErrorProvider)typeof(VariableTableView)
             .GetField("errorProvider", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(View);

@@ -428,7 +428,10 @@ namespace MasterModbus.Presentation.Adapters
             }
             catch (InvalidOperationException ex)
             {
-                UpdateVariableViewModelByFunction(ConvertModbusFunctionFromIndex(listItemIndex, viewModel), viewModel);
+                if (viewModel.FunctionValues.ElementAtOrDefault(Convert.ToInt32(listItemIndex)) != null)
+                {
+                    UpdateVariableViewModelByFunction(ConvertModbusFunctionFromIndex(listItemIndex, viewModel), viewModel);
+                }
                 viewModel.SetErrorMessage("FunctionSelectedIndex", ex.GetBaseException().Message);
             }
 
