@@ -151,6 +151,10 @@ namespace Tests.ModbusPresentation
                  device.Comment, device.IsElderByteForward, device.IsElderRegisterForward));
             Assert.Equal("Boiler (RS-485 (2), 5)", DeviceNodes[0].Text);
             Assert.Equal(string.Empty, ViewModel(panel).Error);
+
+            Field<ComboBox>(panel, "nComboBox2").SelectedIndex = -1;
+            Type(panel, "nTextBox1", "Pump");
+            Assert.Equal((ModbusProtocol.None, "Pump"), (LogicDevices.Single().Protocol, LogicDevices.Single().Name));
         }
 
         [Theory]

@@ -56,6 +56,7 @@ namespace MasterModbus.Presentation.Adapters
     {
       switch (protocol)
       {
+        case ModbusProtocol.None: return Messages.ModbusProtocol.None;
         case ModbusProtocol.Rtu: return Messages.ModbusProtocol.Rtu;
         case ModbusProtocol.Ascii:
           return Messages.ModbusProtocol.Ascii;
@@ -67,6 +68,8 @@ namespace MasterModbus.Presentation.Adapters
     {
       switch (protocol)
       {
+        case Messages.ModbusProtocol.None:
+          return ModbusProtocol.None;
         case Messages.ModbusProtocol.Rtu:
           return ModbusProtocol.Rtu;
         case Messages.ModbusProtocol.Ascii:
