@@ -199,6 +199,11 @@ namespace Tests.ModbusPresentation
             Assert.Equal(ViewModel(panel).Error, ViewModel(panel)["Address"]);
             Assert.NotEqual(string.Empty, ViewModel(panel)["Address"]);
             Assert.Equal(2, LogicDevices[1].Address);
+
+            Type(panel, "nTextBox4", "x");
+            Field<ComboBox>(panel, "nComboBox1").SelectedIndex = 1;
+            Assert.NotEqual(string.Empty, ViewModel(panel).Error);
+            Assert.Equal(("RS485_1", 2), (LogicDevices[1].InterfaceName, LogicDevices[1].Address));
         }
 
         private const System.Reflection.BindingFlags Instance =

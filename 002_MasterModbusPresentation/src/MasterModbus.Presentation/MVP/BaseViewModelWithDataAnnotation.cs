@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using System.Runtime.ExceptionServices;
 
 namespace MasterModbus.Presentation.MVP
 {
@@ -47,7 +48,8 @@ namespace MasterModbus.Presentation.MVP
         }
 
         /// <summary>
-        /// Выполняет действие; исключение, которое обработает цепочка HandleException, становится ошибкой свойства.
+        /// Выполняет действие; исключение, которое обработает цепочка HandleException, становится ошибкой свойства,
+        /// необработанное пробрасывает ThrowIfUnhandled в конце цепочки.
         /// </summary>
         protected ExceptionHandler CatchExceptions(Action action, string propertyName)
         {
@@ -91,6 +93,15 @@ namespace MasterModbus.Presentation.MVP
                 }
 
                 return this;
+            }
+
+            /// <summary>
+            /// Пробрасывает исключение, которое не обработал ни один HandleException цепочки.
+            /// </summary>
+            public void ThrowIfUnhandled()
+            {
+                if (_exception != null)
+                    ExceptionDispatchInfo.Capture(_exception).Throw();
             }
         }
     }

@@ -270,7 +270,10 @@ namespace MasterModbus.Presentation.Adapters
           },
           nameof(InterfacesSelectedIndex))
           .HandleException<InterfaceBusyException>(null, Resources.InterfaceBusy)
-          .HandleException<Application.Exceptions.DeviceAddressException>();
+          .HandleException<Application.Exceptions.DeviceAddressException>()
+          .HandleException<FormatException>(null, MasterModbus.Properties.Resources.DeviceAddressRange)
+          .HandleException<OverflowException>(null, MasterModbus.Properties.Resources.DeviceAddressRange)
+          .ThrowIfUnhandled();
         UpdateTreeNodeText();
         OnPropertyChanged(nameof(InterfacesSelectedIndex));
       }
