@@ -15,7 +15,7 @@ namespace MasterModbus.Presentation.Adapters
 			return (from item in jDescription?
 					   .SelectToken("DeviceFamily")?
 					   .SelectToken("DeviceInterfaces")?
-					   .Value<JArray>()
+					   .Value<JArray>() ?? new JArray()
 				       select new InterfaceDescriptionData(
 					       item["Name"]?.Value<string>()
 					       , item["DisplayName"]?.Value<string>()

@@ -49,10 +49,10 @@ namespace MasterModbus.Presentation.Adapters
       var currentProtocol = _protocolValues.TryGetValue(slaveDevicesComponent.GetProtocol(deviceUniqueId), out var protocolValue)
         ? protocolValue
         : string.Empty;
-      _protocolSelectedIndex = ProtocolItems.FindIndex(item => item.Contains(currentProtocol));
+      _protocolSelectedIndex = ProtocolItems.FindIndex(item => string.Equals(item, currentProtocol, StringComparison.InvariantCulture));
 
       var currentInterface = slaveDevicesComponent.GetInterfaceName(deviceUniqueId) ?? string.Empty;
-      _interfacesSelectedIndex = InterfaceItems.Keys.ToList().FindIndex(item => item.Contains(currentInterface));
+      _interfacesSelectedIndex = InterfaceItems.Keys.ToList().FindIndex(item => string.Equals(item, currentInterface, StringComparison.InvariantCulture));
 
       UpdateViewModelByAddress(slaveDevicesComponent.GetAddress(deviceUniqueId).ToString());
       _attemptCount = slaveDevicesComponent.GetAttemptCount(deviceUniqueId).ToString();
