@@ -234,6 +234,7 @@ namespace Tests.ModbusDomain
 
             Assert.Equal(new[] { first.UniqueId, second.UniqueId }, _variableComponent.GetDeviceVariables(device).Select(v => v.UniqueId));
             Assert.Equal((VariableType.Boolean, 1, 100), (first.Type, first.RegisterCount, first.Period));
+            Assert.Equal(2, new VariableModel(Guid.NewGuid(), null, VariableType.Float).Register.Count);
 
             _variableComponent.RemoveVariableFromDeviceByUniqueId(first.UniqueId, device);
 

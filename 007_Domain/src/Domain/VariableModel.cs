@@ -120,7 +120,7 @@ internal sealed class VariableModel : Entity<Guid>, IDeepCloneable<VariableModel
         _name = name;
         UniqueId = uniqueId;
         _period = new Period();
-        _register = register ?? new VariableRegister(0, 0, 1, variableType);
+        _register = register ?? new VariableRegister(0, 0, variableType == VariableType.Float ? 2 : 1, variableType);
         _type = variableType;
         VariableAsCommand = Guid.Empty;
     }
