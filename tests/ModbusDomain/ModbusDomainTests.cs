@@ -57,6 +57,8 @@ namespace Tests.ModbusDomain
                 _slaveDevices.RemoveDeviceByUniqueId(second.UniqueId);
                 Assert.Equal("Имя устройства-2", _slaveDevices.AddNewSlaveDevice("COM1").Name);
             }
+
+            Assert.Equal("Pump (1)-2", new GetIndexedNameService().Get(new[] { "Pump (1)", "Pump (1)-1" }, "Pump (1)"));
         }
 
         [Fact]

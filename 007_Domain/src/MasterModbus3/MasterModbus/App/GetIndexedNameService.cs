@@ -42,7 +42,7 @@ namespace MasterModbus.Application
         {
             baseName = baseName.Replace(" ", string.Empty);
             var allNumbers = namesWithoutWhitespaces
-                .Where(n => Regex.IsMatch(n, $@"{baseName}-\d+", RegexOptions.Compiled))
+                .Where(n => Regex.IsMatch(n, $@"{Regex.Escape(baseName)}-\d+", RegexOptions.Compiled))
                 .Select((string n) => int.TryParse(n.Replace(baseName + "-", string.Empty), out var result) ? result : -1)
                 .Where(number => number >= 0).OrderBy(item=>item).ToList();
 
