@@ -40,7 +40,6 @@ internal sealed record VariableRegister
         }
         switch (registerCount)
         {
-            case 0:
             case 1 when variableType is VariableType.Long or VariableType.Boolean:
             case 2 when variableType is VariableType.Float or VariableType.Long:
                 break;

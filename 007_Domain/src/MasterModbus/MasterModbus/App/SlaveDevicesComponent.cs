@@ -131,7 +131,8 @@ namespace MasterModbus.Application
                 return;
             }
 
-            if (!this._getInterfaceService.CheckInterfaceAvailableByName(interfaceName))
+            if (!string.Equals(interfaceName, device.InterfaceName, StringComparison.CurrentCulture) &&
+                !this._getInterfaceService.CheckInterfaceAvailableByName(interfaceName))
             {
                 throw new InterfaceBusyException();
             }

@@ -34,7 +34,7 @@ namespace MasterModbus.Application
                 return baseNameWithIndex;
             }
 
-            var index = FindFreeIndexInNames(enumerable, baseName);
+            var index = FindFreeIndexInNames(enumerable, baseName, startIndex);
             return $"{baseName}-{index}";
         }
 
