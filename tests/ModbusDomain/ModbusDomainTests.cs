@@ -141,6 +141,7 @@ namespace Tests.ModbusDomain
 
             Assert.DoesNotContain("TCP", _interfaces.GetAllAvailableInterfaces().Select(i => i.Name));
             Assert.Throws<InterfaceBusyException>(() => _slaveDevices.SetInterfaceName("TCP", "Ethernet", 5, device.UniqueId));
+            Assert.Throws<InterfaceBusyException>(() => _slaveDevices.SetAddress(5, "TCP", device.UniqueId));
             Assert.Equal("COM1", _slaveDevices.GetInterfaceName(device.UniqueId));
         }
 

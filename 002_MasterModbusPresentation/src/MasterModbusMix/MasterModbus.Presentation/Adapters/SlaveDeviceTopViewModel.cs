@@ -306,6 +306,7 @@ namespace MasterModbus.Presentation.Adapters
             InterfaceItems.ElementAtOrDefault(_interfacesSelectedIndex).Key, DeviceUniqueId),
           nameof(Address))
           .HandleException<Application.Exceptions.DeviceAddressException>()
+          .HandleException<InterfaceBusyException>(null, Resources.InterfaceBusy)
           .HandleException<Exception>(
           null,
           MasterModbus.Properties.Resources.DeviceAddressRange);

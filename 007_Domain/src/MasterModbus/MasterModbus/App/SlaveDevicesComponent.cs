@@ -114,6 +114,11 @@ namespace MasterModbus.Application
 
             if (!string.Equals(device.InterfaceName, interfaceName, StringComparison.CurrentCulture))
             {
+                if (!this._getInterfaceService.CheckInterfaceAvailableByName(interfaceName))
+                {
+                    throw new InterfaceBusyException();
+                }
+
                 this.ChangeSlaveDeviceInterface(interfaceName, device);
             }
 
