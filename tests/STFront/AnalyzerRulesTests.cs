@@ -90,6 +90,7 @@ namespace Tests.STFront
         [InlineData("function f : udint;\nvar_input end_var\nf := 1;\nend_function\n", "At least one input variable declaration is required", 2, 1)]
         [InlineData("function f : udint;\nvar_input a : array [0..1] of udint; end_var\nf := 1;\nend_function\n", "Arrays in signature are not supported. Removing range.", 2, 11)]
         [InlineData("function f : udint;\nvar_input a : udint; end_var\nf := 1;\nend_function\nfunction g : udint;\nvar_input a : udint; end_var\ng := 1;\nend_function\n", "File can contain only { }, FUNCTION, or PROGRAM definition and declarations.", 5, 10)]
+        [InlineData("function f : udint;\nvar_input x : real; end_var\nf := x;\nend_function\nfunction g : udint;\nvar_input x : udint; end_var\ng := x;\nend_function\n", "Cannot assign expression of target type.", 3, 1)]
         public void FunctionSignatureAndFileRules(string source, string message, int line, int column)
             => AssertError(source, message, line, column);
 

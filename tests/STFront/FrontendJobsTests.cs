@@ -63,6 +63,17 @@ namespace Tests.STFront
         }
 
         [Fact]
+        public void UpdatedProgramKeepsItsVariables()
+        {
+            var module = CompilationModuleFactory.CreateModule();
+            module.AddNewSource("prog", "program p;\nvar x : udint; end_var\nbegin\nx := 1;\nend.\n");
+
+            module.UpdateUnit("prog", "program p;\nvar x : udint; end_var\nbegin\nx := 2;\nend.\n");
+
+            Assert.Empty(module.Errors);
+        }
+
+        [Fact]
         public void RenamingAFunctionToTheCalledNameReanalysesItsCallers()
         {
             var module = Load(Twice, Inc.Replace("inc", "other"));

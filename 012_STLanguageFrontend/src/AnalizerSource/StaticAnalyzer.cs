@@ -89,7 +89,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
         {
             if (_envormentTree.TryGetValue(n.InnerNode, out var env))
                 _currentEnvironment = env;
-            return _ast.Environment ?? _currentEnvironment;
+            return _currentEnvironment;
         }
 
         private readonly AbstractSyntaxTree _ast;
