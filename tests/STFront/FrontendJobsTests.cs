@@ -86,6 +86,25 @@ namespace Tests.STFront
             Assert.Empty(module.Errors);
             Assert.Equal(new[] { "f1", "f0" }, updated);
             Assert.Equal(2, module.CompileProgram().CompiledNetworks.Count());
+
+            module.UpdateUnit("f1", Inc.Replace("inc", "Inc"));
+            Assert.Empty(module.Errors);
+            Assert.Equal(2, module.CompileProgram().CompiledNetworks.Count());
+        }
+
+        [Fact]
+        public void RenamingAFunctionThatClashedKeepsTheOtherFilesFunction()
+        {
+            var module = CompilationModuleFactory.CreateModule();
+            module.AddNewSource("f0", Inc);
+            module.AddNewSource("f1", Twice);
+            module.AddNewSource("f2", Inc.Replace("x + 1", "x + 2"));
+            Assert.Equal(new[] { "f2 1:10 Function is already declared." }, Errors(module));
+
+            module.UpdateUnit("f2", Inc.Replace("inc", "other"));
+
+            Assert.Empty(module.Errors);
+            Assert.Equal(new[] { "f0", "f1", "f2" }, module.CompileProgram().CompiledNetworks.Select(n => n.SourceFile).OrderBy(f => f));
         }
 
         [Fact]

@@ -115,7 +115,8 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
                 {
                     if (unit.Name != oldUnit.Name)
                     {
-                        _moduleEnviorment.RemoveFunctionFromScope(oldUnit.Name);
+                        if (!CurrentUnits.Any(u => u.Name.Equals(oldUnit.Name, StringComparison.OrdinalIgnoreCase)))
+                            _moduleEnviorment.RemoveFunctionFromScope(oldUnit.Name);
                         UpdatedDepenentUnits(unit);
                     }
                 }

@@ -24,7 +24,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
             if (!newUnit.Name.Equals(oldUnit.Name, System.StringComparison.OrdinalIgnoreCase))
             {
                 AddUnitToRepo(newUnit);
-                RemoveUnit(oldUnit);
+                OnModuleUnitRemoved(sender, new UnitEventArgs(oldUnit));
             }
         }
 
