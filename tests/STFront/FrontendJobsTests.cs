@@ -90,6 +90,9 @@ namespace Tests.STFront
             module.UpdateUnit("f1", Inc.Replace("inc", "Inc"));
             Assert.Empty(module.Errors);
             Assert.Equal(2, module.CompileProgram().CompiledNetworks.Count());
+
+            module.UpdateUnit("f1", Inc.Replace("inc", "other"));
+            Assert.Contains("f0 3:14 Function is not declared.", Errors(module));
         }
 
         [Fact]

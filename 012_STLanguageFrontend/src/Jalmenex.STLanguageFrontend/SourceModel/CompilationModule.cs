@@ -109,8 +109,6 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
 
                 _dependencyService.UpdateDependenciesOfUnit(unit);
 
-                UpdatedDepenentUnits(oldUnit);
-
                 if (!unit.AreSignaturesEquivalent(oldUnit))
                 {
                     if (unit.Name != oldUnit.Name)
@@ -120,6 +118,8 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
                         UpdatedDepenentUnits(unit);
                     }
                 }
+
+                UpdatedDepenentUnits(oldUnit);
 
                 return unit;
             }
