@@ -1,5 +1,6 @@
 using System.Linq;
 using Jalmenex.STLanguageFrontend;
+using Jalmenex.STLanguageFrontend.SyntaxTree;
 using Xunit;
 
 namespace Tests.STFront
@@ -22,6 +23,8 @@ namespace Tests.STFront
 
         [Theory]
         [InlineData("f := r;\n", "Cannot assign expression of target type.", 3, 1)]
+        [InlineData("(*\nnote *)\nf := r;\n", "Cannot assign expression of target type.", 5, 1)]
+        [InlineData("f := 1.5e3;\n", "Cannot assign expression of target type.", 3, 1)]
         [InlineData("f := a + r;\n", "Type of one side cannot be assigned to other side. {0} != {1}", 3, 6)]
         [InlineData("f := 2 ** 3;\n", "Pow operator ** is not supported.", 3, 6)]
         [InlineData("b := not a;\n", "Can negate only BoolExpression.", 3, 6)]
@@ -39,6 +42,18 @@ namespace Tests.STFront
             module.AddNewSource("file", Header + "r := 1;\nf := a + 1;\nb := r > 2;\nend_function\n");
 
             Assert.Empty(module.Errors);
+        }
+
+        [Theory]
+        [InlineData("(*")]
+        [InlineData("(* still typing")]
+        public void UnclosedCommentAtTheEndIsNoError(string tail)
+        {
+            var module = CompilationModuleFactory.CreateModule();
+            module.AddNewSource("file", Header + "f := 1;\nend_function\n" + tail);
+
+            Assert.Empty(module.Errors);
+            Assert.Equal(tail.Substring(2), new Lexer(tail).Lex().Single(t => t.Type == TokenType.Comment).Value);
         }
 
         [Theory]

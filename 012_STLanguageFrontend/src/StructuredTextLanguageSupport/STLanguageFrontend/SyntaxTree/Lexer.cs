@@ -227,7 +227,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
             var initialOffset = _offset + 2; // offset + (
             var initialLine = _line;
             Skip();
-            var value = Peek();
+            var value = Consume();
 
             while (value != '\0')
             {
@@ -257,7 +257,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
                 --_offset;
             }
 
-            var content = _input.Substring(initialOffset, _offset - initialOffset - 1);
+            var content = value == '\0' ? _input.Substring(initialOffset) : _input.Substring(initialOffset, _offset - initialOffset - 1);
 
             return new Token(initialOffset, initialLine, _column, content, TokenType.Comment);
         }
@@ -442,6 +442,11 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
                         Skip();
                         hasExponent = true;
                         current = Peek();
+                    }
+                    else if (char.IsDigit(sign))
+                    {
+                        hasExponent = true;
+                        current = sign;
                     }
                     else
                     {
