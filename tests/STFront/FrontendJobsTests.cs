@@ -166,6 +166,19 @@ namespace Tests.STFront
         }
 
         [Fact]
+        public void CodeActionsAtAReturnVariableTargetItsOwnFunction()
+        {
+            var source = "function f : udint;\nvar_input x : udint; end_var\nf := x;\nend_function\nfunction g : udint;\nvar_input y : udint; end_var\ng := y;\nend_function\n";
+            var module = Load(source);
+
+            var actions = module.GetActionsForUnit("f0", source.IndexOf("g :="), 0).ToArray();
+
+            var definition = Assert.Single(actions.OfType<GotoDefinitionAction>());
+            Assert.Equal((5, 10), (definition.Line, definition.Column));
+            Assert.Equal(new[] { 79, 119 }, Assert.IsType<RenameAction>(actions[0]).ElementsToRename.Select(s => s.Offset).OrderBy(o => o));
+        }
+
+        [Fact]
         public void UsagesOfAFunctionAcrossUnits()
         {
             var module = Load(Inc, Twice, "function third : udint;\nvar_input z : udint; end_var\n third := INC(z);\nend_function\n");

@@ -17,7 +17,8 @@ namespace Jalmenex.STLanguageFrontend.SourceModel.CodeActions {
                 case VariableDeclarationSymbol vd:
                     return CreateActionsFromVariableDeclaration(vd, variables);
                 case VariableSymbol v when v.Variable is FunctionReturnVariable fr:
-                    return CreateActionsFromReturnVariable(v, fr, variables, functionInvocations, matchingFunction);
+                    return CreateActionsFromReturnVariable(v, fr, variables, functionInvocations,
+                        functionDeclarations.FirstOrDefault(f => f.SourceFile == symbol.SourceFile && f.Function.Name.Equals(fr.Function.Name, StringComparison.OrdinalIgnoreCase)));
                 case VariableSymbol v:
                     return CreateActionsFromVariableInvocation(v, variables, matchingFunction);
                 case FunctionInvocationSymbol fi when !fi.Function.IsPredefined:
