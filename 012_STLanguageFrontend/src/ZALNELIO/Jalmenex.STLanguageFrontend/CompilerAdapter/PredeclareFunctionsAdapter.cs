@@ -58,6 +58,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
         private static Dictionary<string, uint> CalculateStackPositions(IFunction func) {
             var positions = new Dictionary<string, uint>();
             var args = func.Arguments.Concat(func.Locals).ToArray();
+            if (args.Length == 0) { positions[func.Name] = 0; return positions; }
             positions[args[args.Length-1].Name] = 0;
             uint sum = 0;
 
@@ -81,7 +82,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
         }
 
         private static Obj CreateArgumentObject(IList<IVariable> arguments, IList<IInternalVariable> locals, int currentIndex, Dictionary<string, uint> stackPositions, uint networkNumber) {
-            if (currentIndex >= arguments.Count) { return null; }
+            if (currentIndex >= arguments.Count) { return currentIndex == 0 ? CreateLocalObject(locals, 0, stackPositions, networkNumber) : null; }
             var arg = arguments[currentIndex];
 
             var result = new Obj() {
