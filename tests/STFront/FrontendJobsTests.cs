@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Jalmenex.STLanguageFrontend;
+using Jalmenex.STLanguageFrontend.SourceModel;
 using Jalmenex.STLanguageFrontend.SourceModel.CodeActions;
 using Jalmenex.STLanguageFrontend.SourceModel.Snippets;
 using Jalmenex.STLanguageFrontend.SyntaxTree.Statements;
@@ -214,6 +215,23 @@ namespace Tests.STFront
 
             Assert.Equal(new[] { "f0 4:12 Function cannot call itself.", "f1 3:14 Function cannot call itself." },
                 Errors(module).OrderBy(e => e));
+        }
+
+        [Fact]
+        public void DependencySourcesStayReadableWhileAUnitIsRemoved()
+        {
+            var module = Load(Inc, Twice);
+            var service = new CompilationUnitDependencyService();
+            foreach (var unit in module.CurrentUnits)
+                service.UpdateDependenciesOfUnit(unit);
+
+            var sources = service.UnitsDependencySources("f1").GetEnumerator();
+            Assert.True(sources.MoveNext());
+            Assert.Equal("f0", sources.Current);
+
+            service.RemoveDependenciesOfUnit(module.GetUnit("f0"));
+
+            Assert.False(sources.MoveNext());
         }
 
         [Fact]

@@ -13,14 +13,20 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
                 .Select(fi => fi.Function.Name)
                 .Distinct();
 
-            _unitToDependencies[unit.SourceFile] = invokedFunctions;
-            _sourceFileToUnit[unit.SourceFile] = unit;
+            lock (_lock)
+            {
+                _unitToDependencies[unit.SourceFile] = invokedFunctions;
+                _sourceFileToUnit[unit.SourceFile] = unit;
+            }
         }
 
         public void RemoveDependenciesOfUnit(ICompilationUnit unit)
         {
-            _unitToDependencies.Remove(unit.SourceFile);
-            _sourceFileToUnit.Remove(unit.SourceFile);
+            lock (_lock)
+            {
+                _unitToDependencies.Remove(unit.SourceFile);
+                _sourceFileToUnit.Remove(unit.SourceFile);
+            }
         }
 
         public IEnumerable<ICompilationUnit> UnitsDependentOnFunction(string functionName)
@@ -37,18 +43,22 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
 
         public IEnumerable<string> UnitsDependencySources(string sourceFile)
         {
-            IEnumerable<string> dependencies;
-            _unitToDependencies.TryGetValue(sourceFile, out dependencies);
+            lock (_lock)
+            {
+                IEnumerable<string> dependencies;
+                _unitToDependencies.TryGetValue(sourceFile, out dependencies);
 
-            if (dependencies == null)
-                return Enumerable.Empty<string>();
+                if (dependencies == null)
+                    return Enumerable.Empty<string>();
 
-            return _sourceFileToUnit
-                    .Values
-                    .OfType<CompilationUnit>()
-                    .Where(u => 
-                        dependencies.Any(d => u.Name.Equals(d, System.StringComparison.OrdinalIgnoreCase)))
-                    .Select(u => u.SourceFile);
+                return _sourceFileToUnit
+                        .Values
+                        .OfType<CompilationUnit>()
+                        .Where(u => 
+                            dependencies.Any(d => u.Name.Equals(d, System.StringComparison.OrdinalIgnoreCase)))
+                        .Select(u => u.SourceFile)
+                        .ToArray();
+            }
         }
 
         private readonly object _lock = new object();
