@@ -14,13 +14,13 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                                 .Concat(fs.InputVariables.Variables.SelectMany(d => d.Variables)).ToArray();
 
             foreach (var p in AnalizerHelper.SelectAllPairs(variables)
-                                            .Where(p => p.Item1.Name == p.Item2.Name))
+                                            .Where(p => p.Item1.Name.Equals(p.Item2.Name, System.StringComparison.OrdinalIgnoreCase)))
             {
                 var message = string.Format(Resources.ProgramError_VariableAlreadyDeclared, p.Item2.Name);
                 yield return new ProgramError(p.Item2, message, environment.SourceFile);
             }
 
-            foreach(var v in variables.Where(v => v.Name == fs.Name))
+            foreach(var v in variables.Where(v => v.Name.Equals(fs.Name, System.StringComparison.OrdinalIgnoreCase)))
                 yield return new ProgramError(v.GeneralErrorPosition, Resources.ProgramError_CannotDeclareVariableWithFuncName, environment.SourceFile);
         } 
     }

@@ -581,7 +581,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
 
         private CaseStatement ParseCase()
         {
-            var initial = _tokens[_position];
+            var initial = Peek();
             List<IExpression> expressions = new List<IExpression>();
             while (!Match(TokenType.Colon, TokenType.ElseKeyword, TokenType.EndCaseKeyword, TokenType.EndFunctionKeyword, TokenType.EoF))
             {
@@ -840,7 +840,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
 
             List<DeclarationStatement> declarations = new List<DeclarationStatement>();
             
-            while (!Match(TokenType.EndVarKeyword, TokenType.EoF))
+            while (!Match(TokenType.EndVarKeyword, TokenType.VarKeyword, TokenType.VarInputKeyword, TokenType.EoF))
             {
                 try
                 {

@@ -73,7 +73,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
 
         private readonly ProgramEnvironment _moduleEnvironment;
         private readonly Dictionary<string, CompilationUnit> _unitNameToUnit = 
-                                new Dictionary<string, CompilationUnit>();
+                                new Dictionary<string, CompilationUnit>(System.StringComparer.OrdinalIgnoreCase);
 
     }
 }

@@ -16,7 +16,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 
             public int GetHashCode(IVariable obj)
             {
-                return obj.Name.ToLower().GetHashCode();
+                return StringComparer.OrdinalIgnoreCase.GetHashCode(obj.Name);
             }
         }
 
@@ -29,7 +29,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 
             public int GetHashCode(IFunction obj)
             {
-                return obj.Name.ToLower().GetHashCode();
+                return StringComparer.OrdinalIgnoreCase.GetHashCode(obj.Name);
             }
         }
 

@@ -30,7 +30,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
 
         public static StType TryGetDefaultTypes(string name)
         {
-            switch (name?.ToLower())
+            switch (name?.ToLowerInvariant())
             {
                 case "udint":
                     return Int;

@@ -52,7 +52,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             var count = ad.Dimensions.Sum(d => d.End - d.Start + 1);
             if(ad.DefaultValues.Count > count)
             yield return new ProgramError(ad.DefaultValues.Last(), Resources.ProgramError_DefaultValueExceedsLengthOfArray, environment.SourceFile);
-            foreach (var d in ad.DefaultValues.Where(d => !IsLiteralOfType(type, d)))
+            foreach (var d in ad.DefaultValues.Where(d => type != StType.Undefined && !IsLiteralOfType(type, d)))
                 yield return new ProgramError(d, string.Format(Resources.ProgramError_DefaultValueMustBeLiteralOfType, type), environment.SourceFile);
             
         }

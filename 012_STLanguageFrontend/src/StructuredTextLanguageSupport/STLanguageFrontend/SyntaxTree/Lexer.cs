@@ -282,7 +282,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
             var value = _input.Substring(initialOffset, _offset - initialOffset + 1);
 
             // if matches a keyword
-            var type = value.ToLower() switch
+            var type = value.ToLowerInvariant() switch
             {
                 "program" => TokenType.ProgramKeyword,
                 "begin" => TokenType.BeginKeyword,
@@ -372,8 +372,9 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
             Skip(); // skip first *
             if (Peek() == '*')
             {
+                var token = new Token(_offset, _line, _column, "**", TokenType.Power);
                 Skip(); // another *
-                return new Token(_offset, _line, _column, "**", TokenType.Power);
+                return token;
             }
 
             return new Token(_offset, _line, _column, "*", TokenType.Multiplication);

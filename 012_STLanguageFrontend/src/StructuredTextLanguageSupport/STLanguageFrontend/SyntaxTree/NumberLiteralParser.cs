@@ -24,7 +24,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
 
             var val = token.Value.Replace("_", ""); // replacing STL int digit seperator
 
-            if (val.Contains(".") || val.Contains("e") || val.Contains("E"))
+            if (!val.Contains("#") && (val.Contains(".") || val.Contains("e") || val.Contains("E")))
             {
                 var floatVal = ParseString(ParseFloat, val, float.MaxValue, float.MinValue, token);
 
