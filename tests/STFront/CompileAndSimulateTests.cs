@@ -61,6 +61,7 @@ namespace Tests.STFront
         [InlineData("udint; var_input i : udint; end_var var x : array [1..4] of udint := [10, 20, 30];", "x[4] := x[i] + x[1];\nf := x[4] - x[2];", 3, 20)]
         [InlineData("udint; var_input a : udint; end_var var b : udint;", "b := 0;\nb.3 := a.1;\nb.0 := true;\nf := b;", 6, 9)]
         [InlineData("udint; var_input a : udint;", "f := shl(1, 4) + shr(64, 2) + sel(a > 1, 7, 9) + real_to_udint(2.7) + bool_to_udint(udint_to_bool(a)) + dc32(cd32(a));", 5, 48)]
+        [InlineData("udint; var_input a : udint;", "f := real_to_udint(1.5e1) + a;", 2, 17)]
         [InlineData("bool; var_input a : udint;", "f := (a > 2 xor a = 3) or not (a <> 3) and (a - 1) * 2 / 4 = 1;", 3, 1)]
         public void SimulatesStatementsArraysBitsAndPredefinedFunctions(string header, string body, uint input, uint expected)
             => Assert.Equal(expected, Run(Function(header, body), input));
