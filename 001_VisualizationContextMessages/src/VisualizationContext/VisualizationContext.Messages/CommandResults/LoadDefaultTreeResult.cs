@@ -4,9 +4,9 @@ namespace VisualizationContext.Messages.CommandResults
 {
     public class LoadDefaultTreeResult : CommandResult
     {
-        public LoadDefaultTreeResult(TreeDescription treeDescriptions)
+        public LoadDefaultTreeResult(TreeDescription treeDescription)
         {
-            TreeDescription = treeDescriptions;
+            TreeDescription = treeDescription;
         }
 
         public TreeDescription TreeDescription { get; }
