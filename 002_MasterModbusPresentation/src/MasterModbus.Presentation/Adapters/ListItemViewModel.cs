@@ -5,9 +5,9 @@ namespace MasterModbus.Presentation.Adapters
 {
 	internal sealed class  ListItemViewModel
 	{
-		public ListItemViewModel(Guid variableuniqueId)
+		public ListItemViewModel(Guid variableUniqueId)
 		{
-			this.VariableUniqueId = variableuniqueId;
+			this.VariableUniqueId = variableUniqueId;
 		}
 
 		public Guid VariableUniqueId { get; }

@@ -109,18 +109,18 @@ namespace MasterModbus.Presentation.Adapters
 
         internal void AddSlaveDeviceNodeContainer(Guid deviceUniqueId, string textTreeNode)
         {
-            var slaveDevice = _slaveDeviceNodeContainerFactory.ByDeviceUniqueId(deviceUniqueId);
+            var slaveDeviceNodeContainer = _slaveDeviceNodeContainerFactory.ByDeviceUniqueId(deviceUniqueId);
 
-            var cmCore = new TreeNodeEx(
-                slaveDevice,
-                new[] { _commandFactory.CreateRemoveSlaveDeviceCommand(slaveDevice, this) })
+            var slaveDeviceNode = new TreeNodeEx(
+                slaveDeviceNodeContainer,
+                new[] { _commandFactory.CreateRemoveSlaveDeviceCommand(slaveDeviceNodeContainer, this) })
             {
                 Text = textTreeNode,
             };
 
-            _treeNodeRepository.AddSlaveDeviceNode(deviceUniqueId, cmCore);
+            _treeNodeRepository.AddSlaveDeviceNode(deviceUniqueId, slaveDeviceNode);
 
-            AddSlaveDeviceTreeNode(cmCore);
+            AddSlaveDeviceTreeNode(slaveDeviceNode);
         }
 
         internal void RemoveSlaveDeviceNodeContainer(Guid slaveDeviceUniqueId)

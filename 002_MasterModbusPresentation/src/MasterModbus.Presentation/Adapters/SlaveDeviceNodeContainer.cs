@@ -20,12 +20,12 @@ namespace MasterModbus.Presentation.Adapters
 
         public SlaveDeviceNodeContainer(Guid deviceUniqueId,
             TreeNodeCollection treeNodeRepository,
-            ISlaveDevicesComponent slaveDevicesService,
+            ISlaveDevicesComponent slaveDevicesComponent,
             IViewModelFactory<SlaveDeviceTopViewModel> viewModelFactory)
         {
             DeviceUniqueId = deviceUniqueId;
             _treeNodeRepository = treeNodeRepository;
-            _slaveDevicesComponent = slaveDevicesService;
+            _slaveDevicesComponent = slaveDevicesComponent;
             _viewModelFactory = viewModelFactory;
         }
 

@@ -101,7 +101,7 @@ namespace MasterModbus.Presentation.Adapters
             var variableModelData = _variableComponent.GetVariable(variableUniqueId);
 
             var typeValues = _typeValues.Values.ToList();
-            var variableType = _typeValues.TryGetValue(variableModelData.Type, out string type) ? type : string.Empty;
+            var selectedType = _typeValues.TryGetValue(variableModelData.Type, out string type) ? type : string.Empty;
 
             var functionValues = GetModbusFunctionsByVariableType(variableModelData.Type).ToList();
             var selectedFunction = _modbusFunctionValues.TryGetValue(variableModelData.Function, out string function) ? function : string.Empty;
@@ -112,7 +112,7 @@ namespace MasterModbus.Presentation.Adapters
             return new VariableViewModel(variableUniqueId, deviceUniqueId)
             {
                 TypeValues = typeValues,
-                TypeSelectedIndex = typeValues.FindIndex(item => string.Equals(variableType, item, StringComparison.CurrentCulture)),
+                TypeSelectedIndex = typeValues.FindIndex(item => string.Equals(selectedType, item, StringComparison.CurrentCulture)),
 
                 FunctionValues = functionValues,
                 FunctionSelectedIndex = functionValues.FindIndex(item => string.Equals(selectedFunction, item, StringComparison.CurrentCulture)),

@@ -320,11 +320,11 @@ namespace MasterModbus.Presentation.Adapters
     {
       var deviceData = _slaveDevicesComponent.GetSlaveDeviceDataByGuid(DeviceUniqueId);
       DeviceName = deviceData.Name;
-      if (!InterfaceItems.TryGetValue(deviceData.InterfaceName, out var interfaceName))
+      if (!InterfaceItems.TryGetValue(deviceData.InterfaceName, out var interfaceDisplayName))
       {
         throw new InvalidOperationException();
       }
-      InterfacesSelectedIndex = InterfaceItems.Values.ToList().IndexOf(interfaceName);
+      InterfacesSelectedIndex = InterfaceItems.Values.ToList().IndexOf(interfaceDisplayName);
       Address = deviceData.Address.ToString();
       ResponseTimeout = deviceData.ResponseTimeout.ToString();
       if (!_protocolValues.TryGetValue(deviceData.Protocol, out var protocol))
@@ -349,17 +349,17 @@ namespace MasterModbus.Presentation.Adapters
       if (node == null)
         return;
       
-      var loggerDataObject =
+      var deviceData =
         _slaveDevicesComponent.GetSlaveDeviceDataByGuid(DeviceUniqueId) ?? throw new InvalidOperationException();
-      if (!InterfaceItems.TryGetValue(loggerDataObject.InterfaceName, out var interfaceLocalized))
+      if (!InterfaceItems.TryGetValue(deviceData.InterfaceName, out var interfaceLocalized))
       {
         throw new InvalidOperationException();
       }
 
       node.Text = string.Format(Resources.TreeNodeDeviceName,
-        loggerDataObject.Name,
+        deviceData.Name,
         interfaceLocalized,
-        loggerDataObject.Address);
+        deviceData.Address);
     }
   }
 }

@@ -26,7 +26,7 @@ namespace MasterModbus.Presentation.Adapters
     {
       return new Messages.SlaveDeviceData(data.UniqueId,
         data.Name,
-        To1(data.Protocol),
+        ToLogicContext(data.Protocol),
         data.Address,
         data.InterfaceName,
         data.AttemptCount,
@@ -45,14 +45,14 @@ namespace MasterModbus.Presentation.Adapters
         data.Address,
         data.Comment,
         data.AttemptCount,
-        From(data.Protocol),
+        FromLogicContext(data.Protocol),
         data.IsElderByteForward,
         data.IsElderRegisterForward,
         data.ResponseTimeout,
         data.Variables);
     }
 
-    private static Messages.ModbusProtocol To1(ModbusProtocol protocol)
+    private static Messages.ModbusProtocol ToLogicContext(ModbusProtocol protocol)
     {
       switch (protocol)
       {
@@ -64,7 +64,7 @@ namespace MasterModbus.Presentation.Adapters
       }
     }
     
-    private static ModbusProtocol From(Messages.ModbusProtocol protocol)
+    private static ModbusProtocol FromLogicContext(Messages.ModbusProtocol protocol)
     {
       switch (protocol)
       {

@@ -9,7 +9,7 @@ namespace MasterModbus.Presentation.Details
         protected override TextBox CreateEditControl()
         {
             var editor = base.CreateEditControl();
-            editor.Disposed += (e, i) => { editor.TextChanged -= OnTextControlTextChanged; };
+            editor.Disposed += (sender, args) => { editor.TextChanged -= OnTextControlTextChanged; };
             editor.TextChanged += OnTextControlTextChanged;
             return editor;
         }

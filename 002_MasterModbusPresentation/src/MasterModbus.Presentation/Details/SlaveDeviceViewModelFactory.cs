@@ -14,11 +14,11 @@ namespace MasterModbus.Presentation.Details
 
         private readonly IGetInterfaceService _getInterfaceService;
 
-        public SlaveDeviceViewModelFactory(ISlaveDevicesComponent slaveDevicesComponent, TreeNodeCollection treeNodeRepository, IGetInterfaceService getInterface)
+        public SlaveDeviceViewModelFactory(ISlaveDevicesComponent slaveDevicesComponent, TreeNodeCollection treeNodeRepository, IGetInterfaceService getInterfaceService)
         {
             this._slaveDevicesComponent = slaveDevicesComponent;
             this._treeNodeRepository = treeNodeRepository;
-            this._getInterfaceService = getInterface;
+            this._getInterfaceService = getInterfaceService;
         }
 
         public SlaveDeviceTopViewModel ByDeviceUniqueId(Guid deviceUniqueId)

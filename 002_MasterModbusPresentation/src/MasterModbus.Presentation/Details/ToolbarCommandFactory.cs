@@ -38,7 +38,7 @@ namespace MasterModbus.Presentation.Details
                             }
                     }
             };
-            command.Click += (e, i) =>
+            command.Click += (sender, args) =>
                              {
                                  try
                                  {
@@ -68,7 +68,7 @@ namespace MasterModbus.Presentation.Details
                             }
                     }
             };
-            command.Click += (e, i) =>
+            command.Click += (sender, args) =>
                              {
                                  try
                                  {

@@ -93,8 +93,8 @@ namespace MasterModbus.Presentation.Details.Views
 		{
 			if (this._isControlLeaving && !string.IsNullOrWhiteSpace(this.DeviceViewModel.Error))
 			{
-				string caption = string.Format(Resources.DeviceHasInvalidParameters, this.DeviceViewModel.DeviceName);
-				if (MessageBoxEx.Show(this, caption, Resources.AppTitle, MessageBoxButtons.OKCancel,
+				string message = string.Format(Resources.DeviceHasInvalidParameters, this.DeviceViewModel.DeviceName);
+				if (MessageBoxEx.Show(this, message, Resources.AppTitle, MessageBoxButtons.OKCancel,
 					JalmenexSystemImages.Exclamation) == DialogResult.Cancel)
 				{
 					e.Cancel = true;
