@@ -32,23 +32,23 @@ namespace MasterModbus.Main
 
 			_treeNodeRepository = new MasterModbus.Presentation.Adapters.TreeNodeCollection();
 
-			var repository = new MasterModbus.Data.SlaveDeviceRepository();
+			var slaveDeviceRepository = new MasterModbus.Data.SlaveDeviceRepository();
 			var variableModelRepository = new VariableModelRepository();
 			var interfaceRepository = new InterfaceRepository();
 
 			var outputAdapter = new MasterModbus.Presentation.Adapters.OutputAdapter(_logicCommandProcessor, eventAggregator);
 			new MasterModbus.Application.AddDeviceInterfaceToRepositoryService(outputAdapter).AddTo(interfaceRepository);
 
-			_getInterface = new MasterModbus.Application.GetInterfaceService(repository, interfaceRepository);
+			_getInterface = new MasterModbus.Application.GetInterfaceService(slaveDeviceRepository, interfaceRepository);
 
 			_slaveDevicesComponent = new MasterModbus.Application.SlaveDevicesComponent(
-				repository,
+				slaveDeviceRepository,
 				outputAdapter,
 				variableModelRepository,
 				_getInterface);
 
 			_variableComponent = new MasterModbus.Application.VariableComponent(
-				repository,
+				slaveDeviceRepository,
 				variableModelRepository,
 				outputAdapter);
 
@@ -78,7 +78,7 @@ namespace MasterModbus.Main
 
 			var updateVariableByRemoteService = new UpdateVariableByRemoteService(
 				variableModelRepository,
-				repository
+				slaveDeviceRepository
 			);
 
 			Lazy<VariableTableView> variableTableViewFactory() =>
@@ -115,7 +115,7 @@ namespace MasterModbus.Main
 				);
 		}
 
-		public INodeContainer CreateNodeContainer(IModelInfo f)
+		public INodeContainer CreateNodeContainer(IModelInfo model)
 		{
 			MasterModbus.Presentation.Adapters.MasterModbusNodeContainer nodeContainer =
 				new MasterModbus.Presentation.Adapters.MasterModbusNodeContainer(
@@ -132,7 +132,7 @@ namespace MasterModbus.Main
 					}
 				};
 
-			Jalmenex.ExternalInterfaces.TreeNodeEx TreeNode = new Jalmenex.ExternalInterfaces.TreeNodeEx(
+			Jalmenex.ExternalInterfaces.TreeNodeEx rootNode = new Jalmenex.ExternalInterfaces.TreeNodeEx(
 			   nodeContainer,
 			   new[] {
 					_nodeCommandFactory.CreateAddSlaveDeviceCommand(nodeContainer, _getInterface),
@@ -141,7 +141,7 @@ namespace MasterModbus.Main
 				Text = Presentation.Properties.Resources.MasterModbusTreeNodeName
 			};
 
-			_treeNodeRepository.AddRootNode(TreeNode);
+			_treeNodeRepository.AddRootNode(rootNode);
 
 			nodeContainer.LoadStoreModels(_getInterface);
 
