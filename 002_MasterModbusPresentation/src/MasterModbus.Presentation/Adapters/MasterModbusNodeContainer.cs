@@ -127,13 +127,13 @@ namespace MasterModbus.Presentation.Adapters
         {
             var nodeForRemove = _treeNodeRepository.GetBySlaveDeviceUniqueId(slaveDeviceUniqueId);
             var parentNode = (NTreeNode)nodeForRemove.Parent;
-            ((NTreeNode)nodeForRemove.Parent).Nodes.Remove(nodeForRemove);
+            parentNode.Nodes.Remove(nodeForRemove);
 
             // ReSharper disable once PossibleNullReferenceException
-            ((NTreeNode)(parentNode.Nodes.Cast<NTreeNode>()
+            (parentNode.Nodes.Cast<NTreeNode>()
                 .ElementAtOrDefault(
                     Math.Min(nodeForRemove.VisibleIndex, parentNode.Nodes.Count - 1))
-                             ?? parentNode))
+                             ?? parentNode)
                 .Selected = true;
 
             _treeNodeRepository.RemoveSlaveDeviceByUniqueId(slaveDeviceUniqueId);

@@ -50,8 +50,7 @@ namespace MasterModbus.Presentation.Adapters
 
         public IModelInfo GetModelInfo()
         {
-            var result = _slaveDevicesComponent.GetModelInfoByUniqueId(DeviceUniqueId);
-            return result;
+            return _slaveDevicesComponent.GetModelInfoByUniqueId(DeviceUniqueId);
         }
 
         public void ValidateData()

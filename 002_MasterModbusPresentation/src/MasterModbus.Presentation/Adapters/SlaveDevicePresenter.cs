@@ -41,13 +41,11 @@ namespace MasterModbus.Presentation.Adapters
         /// <returns> Созданные значения </returns>
         internal static object[] CreateRegisterCountValues()
         {
-            var registerCountValues = new object[]
+            return new object[]
             {
                 new NListBoxItem("1", -1, false, 0, new Size(0, 0)),
                 new NListBoxItem("2", -1, false, 0, new Size(0, 0)),
             };
-
-            return registerCountValues;
         }
 
         /// <summary>
@@ -526,8 +524,7 @@ namespace MasterModbus.Presentation.Adapters
         public ListView.ListViewItemCollection ChangeListViewItemCollection(ListView.ListViewItemCollection itemCollection, SlaveDeviceViewModel deviceViewModel)
         {
             itemCollection.Clear();
-            ListViewItem[] listViewItems = _variableComponent.GetDeviceVariables(deviceViewModel.DeviceUniqueId).Select(CreateListViewItem).ToArray();
-            itemCollection.AddRange(listViewItems);
+            itemCollection.AddRange(_variableComponent.GetDeviceVariables(deviceViewModel.DeviceUniqueId).Select(CreateListViewItem).ToArray());
 
             return itemCollection;
         }

@@ -50,7 +50,7 @@ namespace MasterModbus.Presentation.Details
                         throw new InvalidOperationException(Resources.AllInterfacesAreBusy);
                     }
 
-                    using (var sub = DomainEvents.RegisterHandler<SlaveDeviceAddedEvent>(ev =>
+                    using (DomainEvents.RegisterHandler<SlaveDeviceAddedEvent>(ev =>
                     {
                         rootNodeContainer.AddSlaveDeviceNodeContainer(
                             ev.DeviceUniqueId, string.Format(

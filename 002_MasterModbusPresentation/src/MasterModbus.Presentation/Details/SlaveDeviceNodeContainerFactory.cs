@@ -25,12 +25,11 @@ namespace MasterModbus.Presentation.Details
 
         public SlaveDeviceNodeContainer ByDeviceUniqueId(Guid deviceUniqueId)
         {
-            var nodeContainer = new SlaveDeviceNodeContainer(deviceUniqueId, this._treeNodeRepository, this._slaveDevicesComponent, this._viewModelFactory)
+            return new SlaveDeviceNodeContainer(deviceUniqueId, this._treeNodeRepository, this._slaveDevicesComponent, this._viewModelFactory)
             {
                 Content = this._lazyContent.Value,
                 TopControl = _topView
             };
-            return nodeContainer;
         }
     }
 }

@@ -23,13 +23,12 @@ namespace MasterModbus.Presentation.Details
 
         public SlaveDeviceTopViewModel ByDeviceUniqueId(Guid deviceUniqueId)
         {
-            var viewModel = new SlaveDeviceTopViewModel(
+            return new SlaveDeviceTopViewModel(
                                 deviceUniqueId,
                                 _slaveDevicesComponent,
                                 _treeNodeRepository,
                                 this._getInterfaceService.GetAllInterfaces()
                                     .Select(item => (item.Name, item.DisplayName)));
-            return viewModel;
         }
     }
 }

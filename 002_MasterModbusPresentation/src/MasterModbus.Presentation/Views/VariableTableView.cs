@@ -219,7 +219,7 @@ namespace MasterModbus.Presentation.Views
 
         private void Push<T>(T value, Func<VariableViewModel, T> current, Action<T, VariableViewModel> change)
         {
-            if (this._updating || Convert.ToString((object)value) == Convert.ToString((object)current(this._variableViewModel))) return;
+            if (this._updating || Convert.ToString(value) == Convert.ToString(current(this._variableViewModel))) return;
             this._updating = true;
             try
             {
