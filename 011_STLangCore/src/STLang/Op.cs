@@ -64,9 +64,6 @@ namespace Jalmenex.STLang
         MULTIPUSH,
         RET_FN,
         END,
-        SWAP,
-
-        ret = EXIT,
-        end = END
+        SWAP
     }
 }

@@ -10,11 +10,6 @@ namespace Jalmenex.STLang
         InvalidPCode,
         StackTooLarge,
         NetworkIndexWrong,
-        InfiniteLoop,
-
-        Looped = InfiniteLoop,
-        IllegalIndex = ArrayIndexWrong,
-        Return = EndPrg,
-        NoMoreSteps = EndPrg
+        InfiniteLoop
     }
 }

@@ -7,10 +7,6 @@ namespace Jalmenex.STLang
         LocalVariable,
         Procedure,
         ProcedureParameters,
-        Scope,
-
-        Fun = Procedure,
-        Par = ProcedureParameters,
-        Const = LocalVariable
+        Scope
     }
 }

@@ -9,11 +9,6 @@ namespace Jalmenex.STLang
         Real = 3,
         ArrayOfInteger = Integer + 100,
         ArrayOfBoolean = Boolean + 100,
-        ArrayOfReal = Real + 100,
-
-        Int = Integer,
-        Bool = Boolean,
-        ArrayOfInt = ArrayOfInteger,
-        ArrayOfBool = ArrayOfBoolean
+        ArrayOfReal = Real + 100
     }
 }

@@ -54,12 +54,12 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter
             }
             splitedStack.Push(0xFEFEDEAD); //We check at the end that only value left there is return
             var result = _simulator.RunSingleNetwork(networkNumber, MaxSimulationStepsPerNetwork, ref splitedStack);
-            if (result == SimualtionResult.Looped)
+            if (result == SimualtionResult.InfiniteLoop)
             {
                 var name = networkToUnitName[this._simulator.CallingFunctionStack.Pop()];
                 throw new InvalidOperationException(Properties.Resources.SimulationError_InfiniteLoop.Format(name));
             }
-            if (result == SimualtionResult.IllegalIndex)
+            if (result == SimualtionResult.ArrayIndexWrong)
             {
                 var name = networkToUnitName[_simulator.CallingFunctionStack.Pop()];
                 throw new InvalidOperationException(Properties.Resources.SimulationError_ArrayIndexOutOfRange.Format(name));
@@ -79,7 +79,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter
 
         private static bool IsValidReturn(SimualtionResult result)
         {
-            return result == SimualtionResult.NoMoreSteps || result == SimualtionResult.Return;
+            return result == SimualtionResult.EndPrg;
         }
     }
 }

@@ -21,8 +21,8 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
 
             generator.InitializeNetworks(functions.Length + 1);
 
-            var initNetwork = generator.Emit(Op.ret, 1);
-            generator.Emit(Op.end);
+            var initNetwork = generator.Emit(Op.EXIT, 1);
+            generator.Emit(Op.END);
             generator.AddNetwork(initNetwork, isEntry: true);
 
             parser.global_vars_decl = false;
@@ -45,7 +45,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
                 NetworkNumber = currentIndex + 1,
                 StackPosition = argLookup[func.Name],
                 Type = ConvertType(func.Type),
-                Kind = StObjectKind.Fun,
+                Kind = StObjectKind.Procedure,
                 NestingLevel = 0,
                 IsPredefined = true,
                 Locals = CreateArgumentObject(func.Arguments, func.Locals, 0, argLookup, currentIndex + 1),
@@ -90,7 +90,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
                 NetworkNumber = networkNumber,
                 StackPosition = stackPositions[arg.Name],
                 Type = ConvertType(arg.Type),
-                Kind = StObjectKind.Par,
+                Kind = StObjectKind.ProcedureParameters,
                 NestingLevel = 1
             };
 
@@ -117,7 +117,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
                 NetworkNumber = networkNumber,
                 StackPosition = stackPositions[local.Name],
                 Type = ConvertType(local.Type),
-                Kind = StObjectKind.Const,
+                Kind = StObjectKind.LocalVariable,
                 NestingLevel = 1,
                 DefaultValue = ConvertDefaultValue(local.DefaultValue, local.Type)
             };
@@ -164,13 +164,13 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
         }
 
         private static Jalmenex.STLang.StType ConvertType(StType type) {
-            if (type == StType.Int) { return Jalmenex.STLang.StType.Int; }
+            if (type == StType.Int) { return Jalmenex.STLang.StType.Integer; }
             if (type == StType.Real) { return Jalmenex.STLang.StType.Real; }
-            if (type == StType.Bool) { return Jalmenex.STLang.StType.Bool; }
+            if (type == StType.Bool) { return Jalmenex.STLang.StType.Boolean; }
             if (type is ArrayType c) {
-                if (c.ElementType == StType.Int) { return Jalmenex.STLang.StType.ArrayOfInt; }
+                if (c.ElementType == StType.Int) { return Jalmenex.STLang.StType.ArrayOfInteger; }
                 if (c.ElementType == StType.Real) { return Jalmenex.STLang.StType.ArrayOfReal; }
-                if (c.ElementType == StType.Bool) { return Jalmenex.STLang.StType.ArrayOfBool; }
+                if (c.ElementType == StType.Bool) { return Jalmenex.STLang.StType.ArrayOfBoolean; }
             }
             return Jalmenex.STLang.StType.Undef;
         }
