@@ -370,11 +370,11 @@ namespace Jalmenex.STLang
             new PCode(Op.END, "END", 0)
         };
 
-        public static PCode GetInstruction(int x)
+        public static PCode GetInstruction(int codeWord)
         {
             foreach (var code in asm_set)
             {
-                if ((x & 0x7fff) == ((int) code.Code & 0x7fff))
+                if ((codeWord & 0x7fff) == ((int) code.Code & 0x7fff))
                 {
                     return code;
                 }
@@ -408,18 +408,18 @@ namespace Jalmenex.STLang
             this.ProgramCounter = this._target.StartPrg;
             uint end = _target.ProgramCountPointer;
             bool labelMode = false;
-            uint n = _target.GetCode32(_target.GetCode32(_target.ProgramPointerToPointer));
-            uint p = _target.GetCode32(_target.GetCode32(_target.ProgramPointerToPointer) + 4U);
+            uint networkCount = _target.GetCode32(_target.GetCode32(_target.ProgramPointerToPointer));
+            uint networkTable = _target.GetCode32(_target.GetCode32(_target.ProgramPointerToPointer) + 4U);
             this._logger.WriteLine("---------------------------------------------");
-            this._logger.WriteLine($"Network count={n}");
-            for (int i = 0; i < n; i++)
+            this._logger.WriteLine($"Network count={networkCount}");
+            for (int i = 0; i < networkCount; i++)
             {
-                this._logger.WriteLine($"Network {i}={_target.GetCode32(Convert.ToUInt32(p + (4 * i))):X}");
+                this._logger.WriteLine($"Network {i}={_target.GetCode32(Convert.ToUInt32(networkTable + (4 * i))):X}");
             }
             this._logger.WriteLine("---------------------------------------------");
             while (this.ProgramCounter < end)
             {
-                var code = Next();
+                var code = NextCode();
                 if (code >= 0x8000)
                 {
                     // program code
@@ -441,12 +441,12 @@ namespace Jalmenex.STLang
                     labelMode = false;
                     if (pCode.PostfixPrmBytes == 4)
                     {
-                        uint data = Next2();
+                        uint data = NextCode32();
                         this._logger.WriteLine($"0x{data:X}");
                     }
                     else if (pCode.PostfixPrmBytes == 2)
                     {
-                        ushort oper = Next();
+                        ushort oper = NextCode();
                         this._logger.WriteLine($"0x{oper:X}");
                     }
                     this._logger.WriteLine("");
@@ -467,14 +467,14 @@ namespace Jalmenex.STLang
             }
         }
 
-        private ushort Next()
+        private ushort NextCode()
         {
             ushort val = this._target.GetCode(this.ProgramCounter);
             this.ProgramCounter += 2;
             return val;
         }
 
-        private uint Next2()
+        private uint NextCode32()
         {
             uint val = this._target.GetCode32(this.ProgramCounter);
             this.ProgramCounter += 4;

@@ -29,38 +29,38 @@ namespace Jalmenex.STLang
             _programCounter = _target.StartPrg;
             _table = table;
             _logger = logger ?? EmptyLogger.Instace;
-            var s = _table.TopScope.Locals;
-            while (s != null)
+            var variable = _table.TopScope.Locals;
+            while (variable != null)
             {
-                if (s.Address == 0)
+                if (variable.Address == 0)
                 {
-                    s = s.Next;
+                    variable = variable.Next;
                     continue;
                 }
-                _globalVariablesNames.Add(s); 
+                _globalVariablesNames.Add(variable); 
                 _globalVariablesValues.Add(new List<uint>());
-                if (s.IsArray)
+                if (variable.IsArray)
                 {
-                    for (int i = 0; i < 1 + s.ArrayUpperBound - s.ArrayLowerBound; ++i)
+                    for (int i = 0; i < 1 + variable.ArrayUpperBound - variable.ArrayLowerBound; ++i)
                     {
-                        if (s.DefaultValue != null && i < s.DefaultValue.Length)
-                            _globalVariablesValues[_globalVariablesValues.Count - 1].Add(s.DefaultValue[i]);
+                        if (variable.DefaultValue != null && i < variable.DefaultValue.Length)
+                            _globalVariablesValues[_globalVariablesValues.Count - 1].Add(variable.DefaultValue[i]);
                         else
                             _globalVariablesValues[_globalVariablesValues.Count - 1].Add(0);
                     }
                 }
-                else if (s.DefaultValue != null)
+                else if (variable.DefaultValue != null)
                 {
-                    _globalVariablesValues[_globalVariablesValues.Count - 1].Add(s.DefaultValue[0]);
+                    _globalVariablesValues[_globalVariablesValues.Count - 1].Add(variable.DefaultValue[0]);
                 }
                 else
                 {
                     _globalVariablesValues[_globalVariablesValues.Count - 1].Add(0);
 
                 }
-                if (globalVariablesNamesToValues != null && globalVariablesNamesToValues.TryGetValue(s.Name, out var valueString))
+                if (globalVariablesNamesToValues != null && globalVariablesNamesToValues.TryGetValue(variable.Name, out var valueString))
                 {
-                    switch (s.Type)
+                    switch (variable.Type)
                     {
                         case StType.Integer:
                             _globalVariablesValues[_globalVariablesValues.Count - 1][0] = (uint)Convert.ToInt64(valueString);
@@ -69,15 +69,15 @@ namespace Jalmenex.STLang
                             _globalVariablesValues[_globalVariablesValues.Count - 1][0] = Convert.ToUInt32(Convert.ToBoolean(valueString));
                             break;
                         case StType.Real:
-                            var x = Convert.ToSingle(valueString, NumberFormatInfo.InvariantInfo);
-                            if (!float.IsNaN(x) && !float.IsInfinity(x))
-                                _globalVariablesValues[_globalVariablesValues.Count - 1][0] = BitConverter.ToUInt32(BitConverter.GetBytes(x), 0);
+                            var real = Convert.ToSingle(valueString, NumberFormatInfo.InvariantInfo);
+                            if (!float.IsNaN(real) && !float.IsInfinity(real))
+                                _globalVariablesValues[_globalVariablesValues.Count - 1][0] = BitConverter.ToUInt32(BitConverter.GetBytes(real), 0);
                             else
                                 throw new Exception("got nan");
                             break;
                     }
                 }
-                s = s.Next;
+                variable = variable.Next;
             }
            _networkPointer = _target.GetCode32(_target.GetCode32(_target.ProgramPointerToPointer) + 4);
 
@@ -131,8 +131,8 @@ namespace Jalmenex.STLang
         {
             if (Convert.ToBoolean(_stack.Pop()) == false)
             {
-                uint val = _target.GetCode32(_programCounter + 2);
-                _programCounter = _target.GetCode32(Convert.ToUInt32(_networkPointer + 4u * (val & 0xFFFF))) + ((val >> 16) & 0xFFFF);
+                uint label = _target.GetCode32(_programCounter + 2);
+                _programCounter = _target.GetCode32(_networkPointer + 4u * (label & 0xFFFF)) + ((label >> 16) & 0xFFFF);
             }
             else
             {
@@ -143,8 +143,8 @@ namespace Jalmenex.STLang
 
         private SimualtionResult Goto()
         {
-            uint val = _target.GetCode32(_programCounter + 2);
-            _programCounter = _target.GetCode32(Convert.ToUInt32(_networkPointer + 4u * (val & 0xFFFF))) + ((val >> 16) & 0xFFFF);
+            uint label = _target.GetCode32(_programCounter + 2);
+            _programCounter = _target.GetCode32(_networkPointer + 4u * (label & 0xFFFF)) + ((label >> 16) & 0xFFFF);
             return SimualtionResult.OK;
         }
 
@@ -283,10 +283,10 @@ namespace Jalmenex.STLang
         {
             var addr = _target.GetCode(_programCounter - 2);
             var val = _stack.Pop();
-            var adr = _stack.Pop();
-            if (adr >= _globalVariablesValues[addr].Count)
+            var index = _stack.Pop();
+            if (index >= _globalVariablesValues[addr].Count)
                 return SimualtionResult.ArrayIndexWrong;
-            _globalVariablesValues[addr][(int)adr] = val;
+            _globalVariablesValues[addr][(int)index] = val;
             _programCounter += 2;
             return SimualtionResult.OK;
 
@@ -316,12 +316,12 @@ namespace Jalmenex.STLang
 
         private SimualtionResult RsGet()
         {
-            uint tmp32 = _target.GetCode32(_programCounter - 6);
-            var ushort1 = _target.GetCode(_programCounter - 2);
+            uint variableAttribute = _target.GetCode32(_programCounter - 6);
+            var stackPos = _target.GetCode(_programCounter - 2);
             var array_index = _stack.Pop();
-            if (array_index >= ((tmp32 >> 16) &  0xFFFF) || (ushort1 + array_index) == 0)
+            if (array_index >= ((variableAttribute >> 16) &  0xFFFF) || (stackPos + array_index) == 0)
                 return SimualtionResult.ArrayIndexWrong;
-            _stack.Push(_stack.ToArray()[Convert.ToInt32(ushort1 + array_index - 1)]);
+            _stack.Push(_stack.ToArray()[Convert.ToInt32(stackPos + array_index - 1)]);
             _programCounter += 2;
             return SimualtionResult.OK;
         }
@@ -331,12 +331,12 @@ namespace Jalmenex.STLang
             Stack<uint> tmpStack = new Stack<uint>();
             var tmp = _stack.Pop();
             var array_index = _stack.Pop();
-            uint tmp32 = _target.GetCode32(_programCounter - 6);
-            ushort ushort1 = _target.GetCode(_programCounter - 2);
-            if ((ushort1 + array_index) < 2 || array_index >= ((tmp32 >> 16) & 0xFFFF))
+            uint variableAttribute = _target.GetCode32(_programCounter - 6);
+            ushort stackPos = _target.GetCode(_programCounter - 2);
+            if ((stackPos + array_index) < 2 || array_index >= ((variableAttribute >> 16) & 0xFFFF))
                 return SimualtionResult.ArrayIndexWrong;
             
-            int i = Convert.ToInt32(ushort1 + array_index - 2);
+            int i = Convert.ToInt32(stackPos + array_index - 2);
             for (var c = 0; c < i; ++c)
             {
                 tmpStack.Push(_stack.Pop());
@@ -913,8 +913,8 @@ namespace Jalmenex.STLang
                              _logger.Write(_globalVariablesNames[i].Name + "=");
                              foreach (var value in _globalVariablesValues[i])
                              {
-                                 var a = BitConverter.ToSingle(BitConverter.GetBytes((int) value), 0);
-                                 _logger.Write(a.ToString(Math.Abs(a) < 1000000 ? "0.00000" : "0.00000e+00") + ";");
+                                 var real = BitConverter.ToSingle(BitConverter.GetBytes(value), 0);
+                                 _logger.Write(real.ToString(Math.Abs(real) < 1000000 ? "0.00000" : "0.00000e+00") + ";");
                              }
 
                              _logger.WriteLine("");

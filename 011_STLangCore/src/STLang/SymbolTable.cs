@@ -336,7 +336,7 @@ namespace Jalmenex.STLang
         public uint[] GetGlobalDefault()
         {
             var obj = TopScope.Locals;
-            uint[] tmp = null;
+            uint[] defaults = null;
             while (obj != null)
             {
                 if (obj.Kind == StObjectKind.GlobalVariable)
@@ -353,13 +353,13 @@ namespace Jalmenex.STLang
                         continue;
                     }
 
-                    if (tmp == null)
+                    if (defaults == null)
                     {
-                        tmp = new uint[StackAllocationSize(obj)];
+                        defaults = new uint[StackAllocationSize(obj)];
                     }
                     else
                     {
-                        Array.Resize(ref tmp, Convert.ToInt32(tmp.Length + StackAllocationSize(obj)));
+                        Array.Resize(ref defaults, Convert.ToInt32(defaults.Length + StackAllocationSize(obj)));
                     }
 
                     if (obj.DefaultValue != null)
@@ -370,17 +370,17 @@ namespace Jalmenex.STLang
                             {
                                 if (obj.DefaultValue.Length > i)
                                 {
-                                    tmp[tmp.Length - (1 + obj.ArrayUpperBound - obj.ArrayLowerBound) + i] = obj.DefaultValue[i];
+                                    defaults[defaults.Length - (1 + obj.ArrayUpperBound - obj.ArrayLowerBound) + i] = obj.DefaultValue[i];
                                 }
                                 else
                                 {
-                                    tmp[tmp.Length - (1 + obj.ArrayUpperBound - obj.ArrayLowerBound) + i] = 0;
+                                    defaults[defaults.Length - (1 + obj.ArrayUpperBound - obj.ArrayLowerBound) + i] = 0;
                                 }
                             }
                         }
                         else
                         {
-                            tmp[tmp.Length - 1] = obj.DefaultValue[0];
+                            defaults[defaults.Length - 1] = obj.DefaultValue[0];
                         }
                     }
 
@@ -388,10 +388,10 @@ namespace Jalmenex.STLang
                 }
                 else
                 {
-                    return tmp;
+                    return defaults;
                 }
             }
-            return tmp;
+            return defaults;
         }
         public Obj GetFunctionParameter(Obj obj, uint number, FunctionParameterType type)
         {

@@ -103,8 +103,8 @@ namespace Jalmenex.STLang
 
         public UInt32 AddOp(Op operation)
         {
-            UInt16 _param = Convert.ToUInt16(Convert.ToInt32(operation) | MaskCommand);
-            UInt32 offset = Push(_param, 2);
+            UInt16 _op = Convert.ToUInt16(Convert.ToInt32(operation) | MaskCommand);
+            UInt32 offset = Push(_op, 2);
             _logger.WriteLine(string.Format(" -> {0:X}  {1}", offset, Convert.ToString(operation)));
 
             if (StartPrg == 0)
@@ -216,8 +216,8 @@ namespace Jalmenex.STLang
         {
             bool alloc = true;
             UInt32 _pointer32 = 0;
-            byte[] _R = { 1, 2 };
-            ref byte[] _D = ref _R;
+            byte[] placeholder = { 1, 2 };
+            ref byte[] areaData = ref placeholder;
 
             if (size > 4 || size == 0 || size == 3)
                 throw new Exception("Bad size");
@@ -233,38 +233,38 @@ namespace Jalmenex.STLang
 
             switch (type)
             {
-                case Area.Constant: _D = ref _dataF; break;
-                case Area.In: _D = ref _dataI; break;
-                case Area.Out: _D = ref _dataQ; break;
+                case Area.Constant: areaData = ref _dataF; break;
+                case Area.In: areaData = ref _dataI; break;
+                case Area.Out: areaData = ref _dataQ; break;
                 default:
                     throw new Exception("Unknown area");
             }
 
             if (alloc)
-                Array.Resize<byte>(ref _D, _D.Length + size);
+                Array.Resize<byte>(ref areaData, areaData.Length + size);
 
             if (_pointer32 == 0xFFFFFFFF)
-                _pointer32 = Convert.ToUInt32(_D.Length);
+                _pointer32 = Convert.ToUInt32(areaData.Length);
             else
                 _pointer32 += size;
             switch (size)
             {
                 case 1:
-                    _D[_pointer32 - 1] = Convert.ToByte(src);
+                    areaData[_pointer32 - 1] = Convert.ToByte(src);
                     break;
                 case 2:
-                    _D[_pointer32 - 1] = Convert.ToByte(src >> 8);
-                    _D[_pointer32 - 2] = Convert.ToByte(src & 0xFF);
+                    areaData[_pointer32 - 1] = Convert.ToByte(src >> 8);
+                    areaData[_pointer32 - 2] = Convert.ToByte(src & 0xFF);
                     break;
                 case 4:
-                    _D[_pointer32 - 1] = Convert.ToByte((src >> 24) & 0xFF);
-                    _D[_pointer32 - 2] = Convert.ToByte((src >> 16) & 0xFF);
-                    _D[_pointer32 - 3] = Convert.ToByte((src >> 8) & 0xFF);
-                    _D[_pointer32 - 4] = Convert.ToByte(src & 0xFF);
+                    areaData[_pointer32 - 1] = Convert.ToByte((src >> 24) & 0xFF);
+                    areaData[_pointer32 - 2] = Convert.ToByte((src >> 16) & 0xFF);
+                    areaData[_pointer32 - 3] = Convert.ToByte((src >> 8) & 0xFF);
+                    areaData[_pointer32 - 4] = Convert.ToByte(src & 0xFF);
                     break;
                 default: throw new Exception("Wrong data size");
             }
-            return (((Convert.ToUInt32(type)) << 29) + Convert.ToUInt32(((_D.Length - size) & 0x1FFFFFFF)));
+            return (((Convert.ToUInt32(type)) << 29) + Convert.ToUInt32(((areaData.Length - size) & 0x1FFFFFFF)));
         }
 
         /// <summary>
@@ -364,9 +364,9 @@ namespace Jalmenex.STLang
             }
             SaveAllNetworks();
 
-            List<UInt32> _cntPointers = new List<UInt32>(ProgramArray);
-            _cntPointers.RemoveAt(0); //remove 0 root network
-            var localPointers = _cntPointers.ToArray();
+            List<UInt32> networkPointers = new List<UInt32>(ProgramArray);
+            networkPointers.RemoveAt(0); //remove 0 root network
+            var localPointers = networkPointers.ToArray();
 
             var offsetPrg = localPointers[0];
             for (int i = 0; i < localPointers.Length; i++)
@@ -380,33 +380,33 @@ namespace Jalmenex.STLang
             dataFList.RemoveRange(0, Convert.ToInt32(offsetPrg));
             var dataF = dataFList.ToArray();
 
-            var ret = new UInt32[ProgramArray.Length - 1];
-            var _k = ProgramArray.Length;
-            var find = false;
-            while ((_k--) > 0)
+            var maxStack = new UInt32[ProgramArray.Length - 1];
+            var passesLeft = ProgramArray.Length;
+            var unresolved = false;
+            while ((passesLeft--) > 0)
             {
-                find = false;
+                unresolved = false;
                 for (int i = 1; i < ProgramArray.Length; i++)
                 {
-                    var n_find = table.FindNetworkByNumber(i);
-                    if (n_find != null)
+                    var network = table.FindNetworkByNumber(i);
+                    if (network != null)
                     {
-                        ret[i - 1] = n_find.MaxUsedStack();
+                        maxStack[i - 1] = network.MaxUsedStack();
                     }
                     else
                     {
-                        _k = 0;
+                        passesLeft = 0;
                         break;
                     }
-                    find |= (ret[i - 1] == 0xFFFFFFFF);
+                    unresolved |= (maxStack[i - 1] == 0xFFFFFFFF);
                 }
-                if (!find)
+                if (!unresolved)
                     break;
             }
 
-            var otherPivots = new UInt32[ProgramArray.Length];
+            var maxRam = new UInt32[ProgramArray.Length];
 
-            return new CompiledNetworks(localPointers, dataF, ret, otherPivots);
+            return new CompiledNetworks(localPointers, dataF, maxStack, maxRam);
         }
 
 
@@ -512,8 +512,8 @@ namespace Jalmenex.STLang
         {
             if (isLast)
             {
-                var tmp = Push((0), 2);
-                Push(tmp, 4, Area.Constant, _functionBlockInitPointer);
+                var functionBlockInit = Push((0), 2);
+                Push(functionBlockInit, 4, Area.Constant, _functionBlockInitPointer);
                 Push(0, 2);     // FB initial data count
                 // Possible initialization of variables follows
             }

@@ -9,8 +9,8 @@ namespace Jalmenex.STLang.FullDeviceIntegration
         public static (Dictionary<string, string> inputs,
             Dictionary<string, string> outputs) ParseExpFile(string filePath, ILogger logger)
         {
-            string xdoc = System.IO.File.ReadAllText(filePath);
-            string str = "";
+            string content = System.IO.File.ReadAllText(filePath);
+            string nodeCatalog = "";
             string node = "";
             string prop = "";
             string val = "";
@@ -18,14 +18,14 @@ namespace Jalmenex.STLang.FullDeviceIntegration
             Dictionary<string, string> inputs = new Dictionary<string, string>();
             Dictionary<string, string> outputs = new Dictionary<string, string>();
 
-            int k;
-            if (FindBetween(xdoc, @"[NODE_KAT]", @"[/NODE_KAT]", 0, out k, out str))
+            int nodeEnd;
+            if (FindBetween(content, @"[NODE_KAT]", @"[/NODE_KAT]", 0, out nodeEnd, out nodeCatalog))
             {
-                for (int i = 0; FindBetween(str, @"[NODE]", @"[/NODE]", i, out k, out node); i = k)
+                for (int i = 0; FindBetween(nodeCatalog, @"[NODE]", @"[/NODE]", i, out nodeEnd, out node); i = nodeEnd)
                 {
-                    int pos;
-                    if ((FindBetween(node, @"PROPERTY=", ";", 0, out pos, out prop) == false) ||
-                        (FindBetween(node, @"VALUE=", ";", 0, out pos, out val) == false))
+                    int valueEnd;
+                    if ((FindBetween(node, @"PROPERTY=", ";", 0, out valueEnd, out prop) == false) ||
+                        (FindBetween(node, @"VALUE=", ";", 0, out valueEnd, out val) == false))
                         break;
                     logger.WriteLine(val + " : " + prop);
                     if (prop.IndexOf("_OUT") >= 0)

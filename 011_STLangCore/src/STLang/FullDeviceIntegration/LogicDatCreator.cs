@@ -18,13 +18,13 @@ namespace Jalmenex.STLang.FullDeviceIntegration
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    var b = BitConverter.GetBytes(0);
-                    fileStream.Write(b, 0, 4);
+                    var bytes = BitConverter.GetBytes(0);
+                    fileStream.Write(bytes, 0, 4);
                 }
                 for (int i = 0; i < 5; i++)
                 {
-                    var b = BitConverter.GetBytes(defaultAreaSizes[i]);
-                    fileStream.Write(b, 0, 2);
+                    var bytes = BitConverter.GetBytes(defaultAreaSizes[i]);
+                    fileStream.Write(bytes, 0, 2);
                 }
 
                 var useOperatingSystemFlags = BitConverter.GetBytes(Convert.ToUInt32(0));
