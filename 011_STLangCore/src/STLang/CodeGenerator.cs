@@ -21,7 +21,7 @@ namespace Jalmenex.STLang
 
         public uint GetLabelData(uint currentProgramCounter)
         {
-            return Convert.ToUInt32(this.CurrentNetwork) | (Convert.ToUInt32(currentProgramCounter - this.CurrentFunctionEnter)<<16);
+            return this.CurrentNetwork | ((currentProgramCounter - this.CurrentFunctionEnter)<<16);
         }
 
         public uint MaxStack { get; private set; }
@@ -77,7 +77,7 @@ namespace Jalmenex.STLang
         {
             this._logger.Write($" Stack delta=[ {this.StackDeltaPointer}; ]");
             this.ProgramCounter=this._target.Push(count, 2, Area.Constant);
-            this.StackDeltaPointer += Convert.ToInt32(count);
+            this.StackDeltaPointer += count;
             if (this.StackDeltaPointer > this.MaxStack)
             {
                 this.MaxStack = Convert.ToUInt32(this.StackDeltaPointer);
@@ -420,7 +420,7 @@ namespace Jalmenex.STLang
             while (this.ProgramCounter < end)
             {
                 var code = NextCode();
-                if (code >= 0x8000)
+                if (code >= Target.MaskCommand)
                 {
                     // program code
                     var pCode = GetInstruction(code);

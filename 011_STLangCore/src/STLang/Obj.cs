@@ -49,7 +49,7 @@ namespace Jalmenex.STLang
 
         public uint MaxStack { get; set; } = uint.MaxValue;
         public bool IsArray => Convert.ToInt32(this.Type) > 100;
-        public uint ArraySize => 1 + Convert.ToUInt32((this.ArrayUpperBound - this.ArrayLowerBound));
+        public uint ArraySize => 1 + (this.ArrayUpperBound - this.ArrayLowerBound);
         public StType ArrayElementType => this.IsArray ? (StType)Enum.ToObject(typeof(StType), Convert.ToInt32(this.Type) - 100) : StType.Undef;
 
         public static StType PrivitiveTypeToArray(StType t)

@@ -399,8 +399,7 @@ namespace Jalmenex.STLang
                 return SimualtionResult.StackCorruption;
             var right = _stack.Pop();
             var left = _stack.Pop();
-            var val = operation(left, right);
-            _stack.Push(val);
+            _stack.Push(operation(left, right));
             _programCounter += 2;
             return SimualtionResult.OK;
         }
@@ -526,8 +525,7 @@ namespace Jalmenex.STLang
                 return SimualtionResult.StackCorruption;
             var right = UIntToReal(_stack.Pop());
             var left = UIntToReal(_stack.Pop());
-            var val = RealToUInt(operation(left, right));
-            _stack.Push(val);
+            _stack.Push(RealToUInt(operation(left, right)));
             _programCounter += 2;
             return SimualtionResult.OK;
         }
@@ -644,7 +642,7 @@ namespace Jalmenex.STLang
             var currentCode = _target.GetCode(_programCounter);
             if (_stack.Count > MaxSP)
                 MaxSP = _stack.Count;
-            if ((currentCode & 0x8000) > 0)
+            if ((currentCode & Target.MaskCommand) > 0)
             {
                 var instr = CodeGenerator.GetInstruction(currentCode);
                 if (instr.Code == Op.NOT_OP)

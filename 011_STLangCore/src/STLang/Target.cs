@@ -150,8 +150,7 @@ namespace Jalmenex.STLang
                 var offset = Push(_op, 2);
                 if (StartPrg == 0)
                     StartPrg = offset;
-                _op = Convert.ToUInt16(prm);
-                var prmPointer = Push(_op, 2);
+                var prmPointer = Push(prm, 2);
                 _logger.WriteLine(string.Format(" -> {0:X} {1} u16|{2:x}|  ", prmPointer, Convert.ToString(operation), prm));
                 return offset;
             }
@@ -179,12 +178,12 @@ namespace Jalmenex.STLang
             else
             {
                 var _op = Convert.ToUInt16(Convert.ToInt16(operation) | MaskCommand);
-                var prmPointer = Push(_op, 2);
+                var offset = Push(_op, 2);
                 if (StartPrg == 0)
-                    StartPrg = prmPointer;
-                var offset = Push(prm, 4);
-                _logger.WriteLine(string.Format(" -> {0:X} {1} u32/{2:x}/  ", prmPointer, Convert.ToString(operation), prm));
-                return prmPointer;
+                    StartPrg = offset;
+                Push(prm, 4);
+                _logger.WriteLine(string.Format(" -> {0:X} {1} u32/{2:x}/  ", offset, Convert.ToString(operation), prm));
+                return offset;
 
             }
         }
@@ -192,16 +191,16 @@ namespace Jalmenex.STLang
         public UInt16 GetCode(UInt32 src)
         {
             UInt32 addr = (src & _maskPointerToIndex);
-            return Convert.ToUInt16((Convert.ToInt32(_dataF[addr + 1]) << 8) | Convert.ToInt32(_dataF[addr]));
+            return Convert.ToUInt16((_dataF[addr + 1] << 8) | _dataF[addr]);
         }
         public UInt32 GetCode32(UInt32 src)
         {
             UInt32 addr = (src & _maskPointerToIndex);
             UInt32 code32;
             code32 = Convert.ToUInt32(_dataF[addr + 3]) << 8;
-            code32 = (code32 | Convert.ToUInt32(_dataF[addr + 2])) << 8;
-            code32 = (code32 | Convert.ToUInt32(_dataF[addr + 1])) << 8;
-            return Convert.ToUInt32(_dataF[addr]) | code32;
+            code32 = (code32 | _dataF[addr + 2]) << 8;
+            code32 = (code32 | _dataF[addr + 1]) << 8;
+            return _dataF[addr] | code32;
         }
         /// <summary>
         ///  Pushes values into the area of bytes specified in the business logic embedded file, 
@@ -264,7 +263,7 @@ namespace Jalmenex.STLang
                     break;
                 default: throw new Exception("Wrong data size");
             }
-            return (((Convert.ToUInt32(type)) << 29) + Convert.ToUInt32(((areaData.Length - size) & 0x1FFFFFFF)));
+            return (((Convert.ToUInt32(type)) << 29) + Convert.ToUInt32(((areaData.Length - size) & _maskPointerToIndex)));
         }
 
         /// <summary>
@@ -464,11 +463,11 @@ namespace Jalmenex.STLang
 
                 if (arraySize > 0)
                 {
-                    _freeVariablesPointer[(int)ar] += Convert.ToUInt32(4 * arraySize);
+                    _freeVariablesPointer[(int)ar] += 4 * arraySize;
                 }
                 else
                 {
-                    _freeVariablesPointer[(int)ar] += Convert.ToUInt32(4);
+                    _freeVariablesPointer[(int)ar] += 4;
                 }
 
                 variableNumber = Convert.ToUInt16(_currentVariablesCount++);

@@ -27,7 +27,7 @@ namespace Jalmenex.STLang.FullDeviceIntegration
                     fileStream.Write(bytes, 0, 2);
                 }
 
-                var useOperatingSystemFlags = BitConverter.GetBytes(Convert.ToUInt32(0));
+                var useOperatingSystemFlags = BitConverter.GetBytes(0u);
                 fileStream.Write(useOperatingSystemFlags, 0, 2);
 
                 var rawByteCodeArray = dataF.ToArray();
