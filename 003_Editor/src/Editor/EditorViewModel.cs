@@ -39,7 +39,7 @@ namespace Jalmenex.STEditor.Editor
                                ICodeNavigationService codeNavigationService, 
                                ISourceCodeSelectionService sourceCodeSelectionService, 
                                ISourceEditService sourceEditService,
-                               IMessenger _messenger)
+                               IMessenger messenger)
         {
             _dispatcher = Dispatcher.CurrentDispatcher;
             
@@ -58,9 +58,9 @@ namespace Jalmenex.STEditor.Editor
 
             void SubscribeToModelMessages()
             {
-                _messenger.Register<UnitUpdatedMessage>(this, _model.SourceFile, OnModelParsingCompleted, false);
-                _messenger.Register<NavigationRequstedInFileMessage>(this, _model.SourceFile, OnNavigationRequested, false);
-                _messenger.Register<MultieditSelectionRequstedInFileMessage>(this, _model.SourceFile, OnMultieditSelectionRequested, false);
+                messenger.Register<UnitUpdatedMessage>(this, _model.SourceFile, OnModelParsingCompleted, false);
+                messenger.Register<NavigationRequstedInFileMessage>(this, _model.SourceFile, OnNavigationRequested, false);
+                messenger.Register<MultieditSelectionRequstedInFileMessage>(this, _model.SourceFile, OnMultieditSelectionRequested, false);
             }           
         }
 

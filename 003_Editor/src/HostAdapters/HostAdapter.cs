@@ -89,8 +89,8 @@ namespace Jalmenex.STEditor.HostAdapters
 					return HandleInitializeFunctions(initializeFunctionsCommand);
 				case OpenFunctionCommand openFunctionCommand:
 					return HandleOpenFunction(openFunctionCommand);
-				case BeginObserveFunctionUsagesCommand checkFunctionUsageCommand:
-					return HandleBeginObserveFunctionUsages(checkFunctionUsageCommand);
+				case BeginObserveFunctionUsagesCommand beginObserveFunctionUsagesCommand:
+					return HandleBeginObserveFunctionUsages(beginObserveFunctionUsagesCommand);
 				case GetFunctionUsagesCommand getFunctionUsagesCommand:
 					return HandleGetFunctionUsages(getFunctionUsagesCommand);
 				case EndObserveFunctionUsagesCommand endObserveFunctionUsagesCommand:
@@ -116,20 +116,20 @@ namespace Jalmenex.STEditor.HostAdapters
 		{
 			FunctionUsage usage = showFunctionUsageCommand.Usage;
 			var fileId = usage.FunctionUId.ToString();
-			TextLocation pos = new TextLocation(usage.LineNumber, usage.LinePosition + 1);
-			TextLocation altPos = new TextLocation(usage.LineNumber, usage.LinePosition + 1 + usage.Length);
+			TextLocation start = new TextLocation(usage.LineNumber, usage.LinePosition + 1);
+			TextLocation end = new TextLocation(usage.LineNumber, usage.LinePosition + 1 + usage.Length);
 			SelectionPosition selectionPosition = new SelectionPosition(
-				new TextViewPosition(pos), 
-				new TextViewPosition(altPos));
+				new TextViewPosition(start), 
+				new TextViewPosition(end));
 
-			_codeNavigationService.NavigateTo(altPos, selectionPosition, fileId, fileId);
+			_codeNavigationService.NavigateTo(end, selectionPosition, fileId, fileId);
 
 			return SuccessfulResult.Instance;
 		}
 
-		private GetFunctionUsagesResult HandleBeginObserveFunctionUsages(BeginObserveFunctionUsagesCommand checkFunctionUsageCommand)
+		private GetFunctionUsagesResult HandleBeginObserveFunctionUsages(BeginObserveFunctionUsagesCommand beginObserveFunctionUsagesCommand)
 		{
-			var functionId = checkFunctionUsageCommand.FunctionId.ToString();
+			var functionId = beginObserveFunctionUsagesCommand.FunctionId.ToString();
 			var unit = _compilationModule.GetUnit(functionId);
 			_currentlyObservedUnitsById[functionId] = unit;
 			return new GetFunctionUsagesResult(SelectUnitUsages(unit.Name));
@@ -193,14 +193,14 @@ namespace Jalmenex.STEditor.HostAdapters
 		{
 			try
 			{
-				IEnumerable<byte> spOut = _compilationModule.SimulateUnit(
+				IEnumerable<byte> resultStack = _compilationModule.SimulateUnit(
 					simulateFunctionCommand.FunctionId.ToString(),
 					simulateFunctionCommand.Stack
 				);
 
 				return new SimulateFunctionResult(
 					simulateFunctionCommand.FunctionId,
-					spOut.ToArray()
+					resultStack.ToArray()
 				);
 			}
 			catch (Exception ex)
@@ -276,11 +276,11 @@ namespace Jalmenex.STEditor.HostAdapters
 		{
 			var functionId = Guid.NewGuid();
 			var fileId = functionId.ToString();
-			var functionName = TemplateFunctionProvider.UpdateTemplateWithUniqueFunctionNumber(
+			var source = TemplateFunctionProvider.UpdateTemplateWithUniqueFunctionNumber(
 				_compilationModule.CurrentUnits.Select(u => u.Name)
 			);
 
-			ICompilationUnit unit = _compilationModule.AddNewSource(fileId, functionName);
+			ICompilationUnit unit = _compilationModule.AddNewSource(fileId, source);
 
 			Function function = CreateTemplatedFunction(functionId, unit);
 
@@ -308,20 +308,20 @@ namespace Jalmenex.STEditor.HostAdapters
 
 		private void HandleUndoRedoStackChangedForEditorMessage(UndoRedoStackChangedForEditorMessage message)
 		{
-			Guid function = Guid.Parse(message.SourceFile);
+			Guid functionId = Guid.Parse(message.SourceFile);
 
-			PublishUndoRedoStaStackStatus(function, message.CanUndo, message.CanRedo);
+			PublishUndoRedoStaStackStatus(functionId, message.CanUndo, message.CanRedo);
 		}
 
-		private void PublishUndoRedoStaStackStatus(Guid function, bool canUndo, bool canRedo)
+		private void PublishUndoRedoStaStackStatus(Guid functionId, bool canUndo, bool canRedo)
 		{
 			_eventAggregator.Publish(new AvailabilityOfRedoChangedEvent(
-				function,
+				functionId,
 				canRedo
 			));
 
 			_eventAggregator.Publish(new AvailabilityOfUndoChangedEvent(
-				function,
+				functionId,
 				canUndo
 			));
 		}
@@ -367,12 +367,12 @@ namespace Jalmenex.STEditor.HostAdapters
 			_messenger.Send(new ErrorsChangedMessage());
 			GetEditorModel(unit.SourceFile).UpdateWithCompilationResult(unit);
 
-			Function f = CreateTemplatedFunction(
+			Function function = CreateTemplatedFunction(
 				Guid.Parse(unit.SourceFile), 
 				unit
 			);
 
-			_eventAggregator.Publish(new FunctionChangedEvent(f));
+			_eventAggregator.Publish(new FunctionChangedEvent(function));
 
 			if (_currentlyObservedUnitsById.ContainsKey(unit.SourceFile))
 			{

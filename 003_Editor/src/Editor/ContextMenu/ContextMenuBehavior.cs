@@ -42,15 +42,15 @@ namespace Jalmenex.STEditor.Editor.ContextMenu
 
         private void OnMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if(AssociatedObject.TextArea.ActiveInputHandler is ICSharpCode.AvalonEdit.Editing.TextAreaDefaultInputHandler dih)
+            if(AssociatedObject.TextArea.ActiveInputHandler is ICSharpCode.AvalonEdit.Editing.TextAreaDefaultInputHandler defaultInputHandler)
             {
                 try
                 {
-                if (dih.MouseSelection.GetType() != typeof(ICSharpCode.AvalonEdit.Editing.TextAreaDefaultInputHandler).Assembly.GetType("ICSharpCode.AvalonEdit.Editing.SelectionMouseHandler"))
+                if (defaultInputHandler.MouseSelection.GetType() != typeof(ICSharpCode.AvalonEdit.Editing.TextAreaDefaultInputHandler).Assembly.GetType("ICSharpCode.AvalonEdit.Editing.SelectionMouseHandler"))
                     return;
 
-                var method = dih.MouseSelection.GetType().GetMethod("SetCaretOffsetToMousePosition", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, System.Type.DefaultBinder, new[] { typeof(MouseEventArgs)}, new System.Reflection.ParameterModifier[0]);
-                method.Invoke(dih.MouseSelection, new[] { e });
+                var method = defaultInputHandler.MouseSelection.GetType().GetMethod("SetCaretOffsetToMousePosition", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, System.Type.DefaultBinder, new[] { typeof(MouseEventArgs)}, new System.Reflection.ParameterModifier[0]);
+                method.Invoke(defaultInputHandler.MouseSelection, new[] { e });
                 }
                 catch(Exception) {}
             }

@@ -19,10 +19,10 @@ namespace Jalmenex.STEditor.Editor.Errors
         static EditorNavigateToErrorBehavior()
         {
             ErrorCaretLocationProperty = DependencyProperty.RegisterAttached(nameof(ErrorCaretLocationProperty).Replace("Property",""), typeof(TextLocation), typeof(EditorNavigateToErrorBehavior), 
-                new PropertyMetadata(default(TextLocation), null, OnErrorOffsetChanges));
+                new PropertyMetadata(default(TextLocation), null, OnErrorCaretLocationChanges));
         }
 
-        private static object OnErrorOffsetChanges(DependencyObject d, object baseValue)
+        private static object OnErrorCaretLocationChanges(DependencyObject d, object baseValue)
         {
             var source = (TextEditor)d;
             var newValue = (TextLocation)baseValue;

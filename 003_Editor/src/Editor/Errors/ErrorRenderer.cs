@@ -28,11 +28,11 @@ namespace Jalmenex.STEditor.Editor.Errors
 
 				_errorSegments.Clear();
 
-				foreach( var error in _errors
+				foreach( var errorSegment in _errors
 										.Where( e => e.Line > 0 )
 										.Select( e => new ErrorSegment( e.Offset, e.Length ) ) )
 				{
-					_errorSegments.Add( error );
+					_errorSegments.Add( errorSegment );
 				}
 			}
 		}
@@ -94,29 +94,29 @@ namespace Jalmenex.STEditor.Editor.Errors
 			drawingContext.DrawGeometry( Brushes.Transparent, pen, geometry );
 		}
 
-		private IEnumerable<TextSegment> MergeIntervals( TextSegment[] arr )
+		private IEnumerable<TextSegment> MergeIntervals( TextSegment[] segments )
 		{
-			if( arr.Length == 0 )
+			if( segments.Length == 0 )
 			{
 				return Enumerable.Empty<TextSegment>();
 			}
 
-			Array.Sort( arr, new SortHelper() );
+			Array.Sort( segments, new SortHelper() );
 			var stack = new Stack<TextSegment>();
 
-			stack.Push( arr[ 0 ] );
+			stack.Push( segments[ 0 ] );
 
-			for( int i = 1; i < arr.Length; i++ )
+			for( int i = 1; i < segments.Length; i++ )
 			{
 				var peek = stack.Peek();
 
-				if( peek.EndOffset < arr[ i ].StartOffset )
+				if( peek.EndOffset < segments[ i ].StartOffset )
 				{
-					stack.Push( arr[ i ] );
+					stack.Push( segments[ i ] );
 				}
-				else if( peek.EndOffset < arr[ i ].EndOffset )
+				else if( peek.EndOffset < segments[ i ].EndOffset )
 				{
-					peek = new ErrorSegment( peek.StartOffset, arr[ i ].EndOffset - peek.StartOffset ); // a copy: the stored segment keeps its range
+					peek = new ErrorSegment( peek.StartOffset, segments[ i ].EndOffset - peek.StartOffset ); // a copy: the stored segment keeps its range
 					stack.Pop();
 					stack.Push( peek );
 				}

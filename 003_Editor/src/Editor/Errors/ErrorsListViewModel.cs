@@ -69,11 +69,11 @@ namespace Jalmenex.STEditor.Editor.Errors
 
         public ErrorsListViewModel(string sourceFile, ICompilationModule compilationModule, 
             ICodeNavigationService codeNavigationService, ISourceFileUserNameService sourceFileUserNameService,
-            IMessenger _messenger)
+            IMessenger messenger)
         {
             _sourceFile = sourceFile;
             _compilationModule = compilationModule;           
-            _messenger.Register<ErrorsChangedMessage>(this, OnErrorsChanged);
+            messenger.Register<ErrorsChangedMessage>(this, OnErrorsChanged);
             _codeNavigationService = codeNavigationService;
             _sourceFileUserNameService = sourceFileUserNameService;
             (IList<ProgramError> sourceErrors, IList<ProgramError> otherErrors) = SplitErrorsByLocalSourceFile(_compilationModule.Errors);

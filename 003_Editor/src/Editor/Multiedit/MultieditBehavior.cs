@@ -50,7 +50,7 @@ namespace Jalmenex.STEditor.Editor.Multiedit
 
 		private static void OnSelectionChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
 		{
-			var element = (MultieditBehavior)d;
+			var behavior = (MultieditBehavior)d;
 
 			var newSelections = ( (IEnumerable<ISegment>)e.NewValue ).OfType<TextSegment>();
 
@@ -61,18 +61,18 @@ namespace Jalmenex.STEditor.Editor.Multiedit
 
 			foreach( var selection in newSelections )
 			{
-				element._selectionSegments.Add( selection );
+				behavior._selectionSegments.Add( selection );
 			}
 
-			element._originalText =
-				element.AssociatedObject.Document.GetText( element._selectionSegments.FirstSegment );
-			element._renameService.CurrentText = element._originalText;
+			behavior._originalText =
+				behavior.AssociatedObject.Document.GetText( behavior._selectionSegments.FirstSegment );
+			behavior._renameService.CurrentText = behavior._originalText;
 
-			element.AssociatedObject.Document.UndoStack.StartUndoGroup();
+			behavior.AssociatedObject.Document.UndoStack.StartUndoGroup();
 
-			element.AssociatedObject.TextArea.TextView.InvalidateLayer( KnownLayer.Selection );
+			behavior.AssociatedObject.TextArea.TextView.InvalidateLayer( KnownLayer.Selection );
 
-			element.AttachToEditEvents();
+			behavior.AttachToEditEvents();
 		}
 
 		private void OnPreviewTextInput( object sender, TextCompositionEventArgs e )
