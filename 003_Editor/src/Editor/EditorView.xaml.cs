@@ -32,8 +32,7 @@ namespace Jalmenex.STEditor.Editor
             Unloaded += OnUnloaded;
 
             Editor.SyntaxHighlighting = StHighligher;
-            TextEditorOptions options = new TextEditorOptions { ShowSpaces = false, ConvertTabsToSpaces = true };
-            Editor.Options = options;
+            Editor.Options = new TextEditorOptions { ShowSpaces = false, ConvertTabsToSpaces = true };
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)

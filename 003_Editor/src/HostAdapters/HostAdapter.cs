@@ -74,9 +74,7 @@ namespace Jalmenex.STEditor.HostAdapters
 			var config = new NLog.Config.LoggingConfiguration();
 
 			config.AddRuleForAllLevels(fileTarget);
-			var factory = new LogFactory(config);
-
-			_logger = factory.GetCurrentClassLogger();
+			_logger = new LogFactory(config).GetCurrentClassLogger();
 		}
 
 		public CommandResult Handle(Command command)
@@ -294,15 +292,13 @@ namespace Jalmenex.STEditor.HostAdapters
 
 		private CommandResult HandleUndo(UndoCommand undo)
 		{
-			EditorModel model = _editorsByIds[undo.FunctionId.ToString()];
-			model.Undo();
+			_editorsByIds[undo.FunctionId.ToString()].Undo();
 			return SuccessfulResult.Instance;
 		}
 
 		private CommandResult HandleRedo(RedoCommand redo)
 		{
-			EditorModel model = _editorsByIds[redo.FunctionId.ToString()];
-			model.Redo();
+			_editorsByIds[redo.FunctionId.ToString()].Redo();
 			return SuccessfulResult.Instance;
 		}
 
