@@ -2,6 +2,6 @@ namespace RealTimeClockModule.ApplicationLayer
 {
     public interface IDateTimeSettingsViewFactory
     {
-        IDateTimeSettingsView CreateDateTimeSettingsView(DateTimeSettingsPresenter viewModel);
+        IDateTimeSettingsView CreateDateTimeSettingsView(DateTimeSettingsPresenter presenter);
     }
 }

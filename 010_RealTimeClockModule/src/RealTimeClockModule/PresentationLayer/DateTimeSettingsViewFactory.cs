@@ -4,6 +4,6 @@ namespace RealTimeClockModule.PresentationLayer
 {
     public class DateTimeSettingsViewFactory : IDateTimeSettingsViewFactory
     {
-        public IDateTimeSettingsView CreateDateTimeSettingsView(DateTimeSettingsPresenter viewModel) => new DateTimeSettingsView(viewModel);
+        public IDateTimeSettingsView CreateDateTimeSettingsView(DateTimeSettingsPresenter presenter) => new DateTimeSettingsView(presenter);
     }
 }
