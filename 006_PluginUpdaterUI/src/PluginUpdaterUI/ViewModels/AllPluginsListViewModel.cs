@@ -62,7 +62,7 @@ namespace PluginUpdaterUI.ViewModels
         var toUpdates = await _client.IsUpdateRequiredToMaxValidVersion();
 
         //Действия
-        var availablePlugins = new List<PluginViewModel>();
+        var installedPlugins = new List<PluginViewModel>();
         foreach (var p in installed)
         {
           var setupCommand = new RelayCommand(async () => await RemoveSinglePlugin(p.Id), true);
@@ -76,7 +76,7 @@ namespace PluginUpdaterUI.ViewModels
                                         setupCommand,
                                         actionCommand,
                                         _currentToken);
-          availablePlugins.Add(pvm);
+          installedPlugins.Add(pvm);
         }
 
         var notInstalled = packages.Except(installed, new ComparePackagesById()).ToList();
@@ -92,7 +92,7 @@ namespace PluginUpdaterUI.ViewModels
           notInstalledPlugins.Add(pvm);
         }
 
-        AddViewModelsToCollection(availablePlugins.Concat(notInstalledPlugins), dispatcher);
+        AddViewModelsToCollection(installedPlugins.Concat(notInstalledPlugins), dispatcher);
 
         MessengerInstance.Register<PluginStatusChangedMessage>(this, "ToAll", PluginStatusChanged);
         if (Plugins.Count == 0 && notInstalled.Count == 0)
@@ -214,21 +214,21 @@ namespace PluginUpdaterUI.ViewModels
 
     private void PluginStatusChanged(PluginStatusChangedMessage message)
     {
-      var pm = Plugins.FirstOrDefault(p => p.Id == message.Id);
-      if (pm == null)
+      var plugin = Plugins.FirstOrDefault(p => p.Id == message.Id);
+      if (plugin == null)
         return;
       
       if (message.NewStatus == PluginStatus.Updated)
       {
-        pm.NeedUpdate = false;
-        pm.CurrentVersion = pm.MaxVersion;
+        plugin.NeedUpdate = false;
+        plugin.CurrentVersion = plugin.MaxVersion;
       }
       else if (message.NewStatus == PluginStatus.Deleted)
       {
-        pm.IsInstalled = false;
-        pm.NeedUpdate = false;
-        pm.SetupCommand = new RelayCommand(async () => await InstallPackage(message.Id), true);
-        pm.CurrentVersion = pm.MaxVersion;
+        plugin.IsInstalled = false;
+        plugin.NeedUpdate = false;
+        plugin.SetupCommand = new RelayCommand(async () => await InstallPackage(message.Id), true);
+        plugin.CurrentVersion = plugin.MaxVersion;
       }
       IsPluginsInstallationStatusChanged = true;
     }

@@ -45,7 +45,7 @@ namespace PluginUpdaterUI.ViewModels
                 }
                 catch (HttpRequestException) { }
 
-                var plugins = packages.Select(p => CreateViewModel(p, SetStatus(p, updatable)));
+                var plugins = packages.Select(p => CreateViewModel(p, CreateStatus(p, updatable)));
                 AddViewModelsToCollection(plugins, dispatcher);
 
                 MessengerInstance.Register<PluginStatusChangedMessage>(this, "ToInstalled", async p => await PlaginStatusChanged(p));
@@ -106,7 +106,7 @@ namespace PluginUpdaterUI.ViewModels
             }
         }
 
-        private PackageStatus SetStatus(Package p, Dictionary<string, string> updatable)
+        private PackageStatus CreateStatus(Package p, Dictionary<string, string> updatable)
         {
             var updatableHasIt = updatable.ContainsKey(p.Id);
             return new PackageStatus(true, updatableHasIt, updatableHasIt ? updatable[p.Id] : p.Version.ToString());

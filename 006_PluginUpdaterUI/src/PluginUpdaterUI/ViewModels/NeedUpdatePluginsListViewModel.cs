@@ -60,12 +60,12 @@ namespace PluginUpdaterUI.ViewModels
             }
         }
 
-        private void PlaginStatusChanged(PluginStatusChangedMessage obj)
+        private void PlaginStatusChanged(PluginStatusChangedMessage message)
         {
-            if (obj.NewStatus == PluginStatus.Updated ||
-                obj.NewStatus == PluginStatus.Deleted)
+            if (message.NewStatus == PluginStatus.Updated ||
+                message.NewStatus == PluginStatus.Deleted)
             {
-                var plugin = Plugins.FirstOrDefault(p => p.Id == obj.Id);
+                var plugin = Plugins.FirstOrDefault(p => p.Id == message.Id);
                 if (plugin == null) return;
                 Plugins.Remove(plugin);
                 PluginsNotifyCount = Plugins.Count();
