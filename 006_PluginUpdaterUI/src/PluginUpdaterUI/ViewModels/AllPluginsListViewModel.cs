@@ -146,7 +146,7 @@ namespace PluginUpdaterUI.ViewModels
             {
               MessengerInstance.Send(pluginStatusChangedMessage, "ToInstalled");
               if(pluginStatusChangedMessage.NewStatus==PluginStatus.Updated)
-              MessengerInstance.Send<PluginStatusChangedMessage>(pluginStatusChangedMessage, "ToUpdate");
+              MessengerInstance.Send(pluginStatusChangedMessage, "ToUpdate");
             }
           }
           else

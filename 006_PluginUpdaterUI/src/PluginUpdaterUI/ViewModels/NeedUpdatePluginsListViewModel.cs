@@ -23,11 +23,11 @@ namespace PluginUpdaterUI.ViewModels
         {
             try
             {
-                var packages = (await _client.InstalledPackages());
+                var packages = await _client.InstalledPackages();
                 Dictionary<string, string> idToUpdate = null;
                 try
                 {
-                    idToUpdate = (await _client.IsUpdateRequiredToMaxValidVersion());
+                    idToUpdate = await _client.IsUpdateRequiredToMaxValidVersion();
                 }
                 catch(HttpRequestException)
                 {
@@ -105,7 +105,7 @@ namespace PluginUpdaterUI.ViewModels
             try
             {
                 plugin.IsBusy = true;
-                RestoreResult result = (await _client.Restore(new[] { plugin.Id }));
+                RestoreResult result = await _client.Restore(new[] { plugin.Id });
                 if(result.IsSuccess)
                 {
                     Plugins.Remove(plugin);
@@ -136,7 +136,7 @@ namespace PluginUpdaterUI.ViewModels
             try
             {
                 selectedPlugins.ForEach(p => p.IsBusy = true);
-                RestoreResult result = (await _client.Restore(selectedPlugins.Select(p => p.Id)));
+                RestoreResult result = await _client.Restore(selectedPlugins.Select(p => p.Id));
                 var failedPluginsIds = result.FailedPackages.Select(r => r.Id);
                 selectedPlugins.Where(p => failedPluginsIds.Contains(p.Id))
                                .ToList().ForEach(f => f.Error = Properties.Resources.UpdatePluginError);
