@@ -9,14 +9,14 @@ namespace MasterModbus.Application
         public string Get(IEnumerable<string> names, string baseName)
         {
             // remove any whitespaces in variable names
-            var enumerable = names.Select(n => n.Replace(" ", string.Empty)).ToList();
+            var namesWithoutWhitespaces = names.Select(n => n.Replace(" ", string.Empty)).ToList();
 
-            if (!enumerable.Any(n => string.Equals(n, baseName.Replace(" ", string.Empty), System.StringComparison.CurrentCulture)))
+            if (!namesWithoutWhitespaces.Any(n => string.Equals(n, baseName.Replace(" ", string.Empty), System.StringComparison.CurrentCulture)))
             {
                 return baseName;
             }
 
-            var index = FindFreeIndexInNames(enumerable, baseName);
+            var index = FindFreeIndexInNames(namesWithoutWhitespaces, baseName);
             return $"{baseName}-{index}";
         }
 
@@ -27,14 +27,14 @@ namespace MasterModbus.Application
             var baseNameWithIndex = $"{baseName}-{startIndex}";
 
             // remove any whitespaces in variable names
-            var enumerable = names.Select(n => n.Replace(" ", string.Empty)).ToList();
+            var namesWithoutWhitespaces = names.Select(n => n.Replace(" ", string.Empty)).ToList();
 
-            if (!enumerable.Any(n => string.Equals(n, baseNameWithIndex.Replace(" ", string.Empty), System.StringComparison.CurrentCulture)))
+            if (!namesWithoutWhitespaces.Any(n => string.Equals(n, baseNameWithIndex.Replace(" ", string.Empty), System.StringComparison.CurrentCulture)))
             {
                 return baseNameWithIndex;
             }
 
-            var index = FindFreeIndexInNames(enumerable, baseName, startIndex);
+            var index = FindFreeIndexInNames(namesWithoutWhitespaces, baseName, startIndex);
             return $"{baseName}-{index}";
         }
 
@@ -43,7 +43,7 @@ namespace MasterModbus.Application
             baseName = baseName.Replace(" ", string.Empty);
             var allNumbers = namesWithoutWhitespaces
                 .Where(n => Regex.IsMatch(n, $@"{Regex.Escape(baseName)}-\d+", RegexOptions.Compiled))
-                .Select((string n) => int.TryParse(n.Replace(baseName + "-", string.Empty), out var result) ? result : -1)
+                .Select(n => int.TryParse(n.Replace(baseName + "-", string.Empty), out var result) ? result : -1)
                 .Where(number => number >= 0).OrderBy(item=>item).ToList();
 
             for (var i = startIndex; i < 99999; i++)

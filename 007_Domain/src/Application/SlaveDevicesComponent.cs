@@ -34,9 +34,9 @@ namespace MasterModbus.Application
                 throw new ArgumentNullException(nameof(interfaceName));
             }
 
-            var getIndex = new GetIndexedNameService();
+            var indexedNameService = new GetIndexedNameService();
             var currentDeviceNames = _slaveDeviceRepository.LoadAll().Select(sdm => sdm.Name).ToList();
-            var deviceName = getIndex.GetWithStartIndex(1, currentDeviceNames, Resources.DeviceName);
+            var deviceName = indexedNameService.GetWithStartIndex(1, currentDeviceNames, Resources.DeviceName);
             var address = this._availableDeviceAddressService.GetByInterface(interfaceName);
             var slaveDeviceModel = new SlaveDeviceModel(Guid.NewGuid(), deviceName, interfaceName, address)
             {
@@ -91,8 +91,7 @@ namespace MasterModbus.Application
 
         public int GetAddress(Guid deviceUniqueGuid)
         {
-            var device = this._slaveDeviceRepository.LoadByUniqueId(deviceUniqueGuid);
-            return device.Address.Value;
+            return this._slaveDeviceRepository.LoadByUniqueId(deviceUniqueGuid).Address.Value;
         }
 
         public void SetAddress(int address, string interfaceName, Guid deviceUniqueId)
@@ -278,8 +277,8 @@ namespace MasterModbus.Application
             {
                 var deviceAddress = new DeviceAddress(address);
                 slaveDevice.Address = deviceAddress;
-                var slaveDeviceModel = this._hostAdapter.GetSlaveDeviceByUniqueId(slaveDevice.UniqueId);
-                this._hostAdapter.UpdateSlaveDevice(slaveDeviceModel.ChangeAddress(deviceAddress.Value));
+                var slaveDeviceData = this._hostAdapter.GetSlaveDeviceByUniqueId(slaveDevice.UniqueId);
+                this._hostAdapter.UpdateSlaveDevice(slaveDeviceData.ChangeAddress(deviceAddress.Value));
             }
             catch (ArgumentException)
             {
@@ -290,8 +289,8 @@ namespace MasterModbus.Application
         private void ChangeSlaveDeviceInterface(string interfaceName, SlaveDeviceModel slaveDevice)
         {
             slaveDevice.InterfaceName = interfaceName;
-            var slaveDeviceModel = this._hostAdapter.GetSlaveDeviceByUniqueId(slaveDevice.UniqueId);
-            this._hostAdapter.UpdateSlaveDevice(slaveDeviceModel.ChangeInterfaceName(interfaceName));
+            var slaveDeviceData = this._hostAdapter.GetSlaveDeviceByUniqueId(slaveDevice.UniqueId);
+            this._hostAdapter.UpdateSlaveDevice(slaveDeviceData.ChangeInterfaceName(interfaceName));
         }
     }
 }

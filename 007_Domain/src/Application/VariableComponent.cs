@@ -105,8 +105,7 @@ namespace MasterModbus.Application
             }
             var registerCount = type == VariableType.Float ? 2 : 1;
             bit = type == VariableType.Boolean ? bit : 0;
-            VariableRegister newRegister;
-            ValidateRegister(register, registerCount, bit, type, out newRegister);
+            ValidateRegister(register, registerCount, bit, type, out var newRegister);
 
             var prevType = variable.Type;
             var prevRegister = variable.Register;
@@ -118,11 +117,11 @@ namespace MasterModbus.Application
                     return;
                 }
                 _deviceRepository.LoadByUniqueId(deviceUniqueId).IsModified = true;
-                var gottenParams= _outputAdapter.ChangeVariableType(type, register, registerCount, bit, function,
+                var acceptedParameters = _outputAdapter.ChangeVariableType(type, register, registerCount, bit, function,
                     variableUniqueId, deviceUniqueId);
                 variable.Type = type;
                 variable.ChangeRegister(newRegister);
-                variable.Function = gottenParams.Function;
+                variable.Function = acceptedParameters.Function;
             }
             catch (Exception)
             {
@@ -140,10 +139,9 @@ namespace MasterModbus.Application
             {
                 return;
             }
-            VariableRegister registerNew;
             var variableRegister = variable.Register;
             var modbusFunction = variable.Function;
-            ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out registerNew);
+            ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out var newRegister);
             try
             {
                 using (DomainEvents.RegisterHandler<RegisterChangedEvent>(
@@ -171,10 +169,9 @@ namespace MasterModbus.Application
             {
                 return;
             }
-            VariableRegister newRegister;
             var variableRegister = variable.Register;
             var modbusFunction = variable.Function;
-            ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out newRegister);
+            ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out var newRegister);
 
             try
             {
@@ -201,10 +198,9 @@ namespace MasterModbus.Application
             {
                 return;
             }
-            VariableRegister newRegister;
             var variableRegister = variable.Register;
             var modbusFunction = variable.Function;
-            ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out newRegister);
+            ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out var newRegister);
             try
             {
                 using (DomainEvents.RegisterHandler<RegisterChangedEvent>(
@@ -230,12 +226,11 @@ namespace MasterModbus.Application
             {
                 return;
             }
-            VariableRegister newRegister;
             var variableRegister = variable.Register;
             var modbusFunction = variable.Function;
             try
             {
-                ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out newRegister);
+                ValidateRegister(variableData.Register, variableData.RegisterCount, variableData.Bit, variable.Type, out var newRegister);
                 using (DomainEvents.RegisterHandler<RegisterChangedEvent>(
                 delegate
                 {
@@ -333,11 +328,11 @@ namespace MasterModbus.Application
         public uint ParseRegister(object register, Guid variableGuid)
         {
             var selectedVariable = _variableModelRepository.GetByUniqueId(variableGuid) ?? throw new InvalidOperationException();
-            if (!uint.TryParse(register.ToString(), out var setResult))
+            if (!uint.TryParse(register.ToString(), out var parsedRegister))
             {
                 throw new InvalidOperationException(string.Format(Resources.RegisterRange, 0, selectedVariable.Register.GetMaxRegister(selectedVariable.Type)));
             }
-            return setResult;
+            return parsedRegister;
         }
 
         public uint ParseBit(object bit)
@@ -351,8 +346,7 @@ namespace MasterModbus.Application
 
         public int ParsePeriod(object period)
         {
-            int intPeriod;
-            if (!int.TryParse(period.ToString(), out intPeriod))
+            if (!int.TryParse(period.ToString(), out var intPeriod))
             {
                 throw new InvalidOperationException(Resources.PeriodValueRange);
             }
