@@ -339,7 +339,7 @@ namespace MasterModbus.Application
         {
             if (!uint.TryParse(bit.ToString(), out var bitVal))
             {
-                throw new InvalidOperationException(string.Format(Resources.BitRange, 0, 15));
+                throw new InvalidOperationException(string.Format(Resources.BitRange, 0, VariableRegister.MaxBitNumber));
             }
             return bitVal;
         }
@@ -376,7 +376,7 @@ namespace MasterModbus.Application
             {
                 throw new InvalidOperationException(string.Format(Resources.RegisterRange, 0, VariableRegister.GetMaxRegister(count, type)));
             }
-            catch (ArgumentOutOfRangeException ae) when (ae.ParamName == "BitNumber")
+            catch (ArgumentOutOfRangeException ae) when (ae.ParamName == nameof(variableRegister.BitNumber))
             {
                 throw new InvalidOperationException(Resources.BitRange);
             }
