@@ -13,10 +13,10 @@ namespace Jalmenex.STLanguageFrontend
             IEnumerable<ICompilationUnit> programUnits,
             ICompilationUnit current)
         {
-            var errors = FindRecursionInUnit(current, current,
+            var error = FindRecursionInUnit(current, current,
                 programUnits.Where(u => u != current));
 
-            if (errors != null) yield return errors;
+            if (error != null) yield return error;
         }
 
         private ProgramError FindRecursionInUnit(
@@ -28,13 +28,13 @@ namespace Jalmenex.STLanguageFrontend
                 .Symbols
                 .OfType<FunctionInvocationSymbol>();
 
-            var func = invocations.FirstOrDefault(i => IsInvocationOfUnit(i, unitToCheck));
-            if (func != null)
+            var recursiveInvocation = invocations.FirstOrDefault(i => IsInvocationOfUnit(i, unitToCheck));
+            if (recursiveInvocation != null)
             {
                 var message =
-                    string.Format(Resources.ProgramError_FunctionRecursion, @unitToCheck.Name);
+                    string.Format(Resources.ProgramError_FunctionRecursion, unitToCheck.Name);
 
-                return new ProgramError(func, message, currentUnit.SourceFile);
+                return new ProgramError(recursiveInvocation, message, currentUnit.SourceFile);
             }
 
             foreach (var invocation in invocations)

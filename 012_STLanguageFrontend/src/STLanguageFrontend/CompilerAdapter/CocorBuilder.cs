@@ -26,37 +26,37 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter
         /// <returns>Result of compilation</returns>
         public (CompilationResult result, Target target, SymbolTable table) CompileProgram(ProgramEnvironment environment, IEnumerable<ICompilationUnit> units, ICompilationLogger logger)
         {
-            var _logger = logger == null ? null : new CompilationLogger(logger);
-            var _units = units.Where(u => environment.GetFunction(u.Name) != null).ToArray();
-            var _p = new Parser(null, _logger);
+            var compilationLogger = logger == null ? null : new CompilationLogger(logger);
+            var declaredUnits = units.Where(u => environment.GetFunction(u.Name) != null).ToArray();
+            var parser = new Parser(null, compilationLogger);
             var target = new Target();
-            var _f = new CodeGenerator(target, _logger);
-            var table = PredeclareFunctionsAdapter.DeclareFunctionsInSymbolTable(_units.Select(u => environment.GetFunction(u.Name)).NotNull(), target, _f, _p, _logger);
-            if (!_units.Any())
+            var generator = new CodeGenerator(target, compilationLogger);
+            var table = PredeclareFunctionsAdapter.DeclareFunctionsInSymbolTable(declaredUnits.Select(u => environment.GetFunction(u.Name)).NotNull(), target, generator, parser, compilationLogger);
+            if (!declaredUnits.Any())
             {
                 return (new CompilationResult(Enumerable.Empty<PCodeNetwork>(), Enumerable.Empty<ProgramError>()), target, table);
             }
-            _p.tab = table;
-            _p.target = target;
-            _p.gen = new CodeGenerator(target, _logger);
+            parser.tab = table;
+            parser.target = target;
+            parser.gen = new CodeGenerator(target, compilationLogger);
             var builder = new StringBuilder();
-            _p.errors.errorStream = new StringWriter(builder);
-            _p.errors.errMsgFormat = ErrorFormat;
-            foreach (var unit in _units)
+            parser.errors.errorStream = new StringWriter(builder);
+            parser.errors.errMsgFormat = ErrorFormat;
+            foreach (var unit in declaredUnits)
             {
-                _p.scanner = new Scanner(new MemoryStream(Encoding.UTF8.GetBytes(unit.SourceCode)));
-                _p.StandaloneProcedureDeclaration();
+                parser.scanner = new Scanner(new MemoryStream(Encoding.UTF8.GetBytes(unit.SourceCode)));
+                parser.StandaloneProcedureDeclaration();
             }
             table.CloseScope();
-            var errors = GetErrors(_p, builder);
+            var errors = GetErrors(parser, builder);
             try
             {
                 var (pointers, networks, stackSizes, _) = target.GetNetworksArea(table);
-                var networksPerUnit = SplitNetworks(pointers, networks, stackSizes, _units).ToArray();
+                var networksPerUnit = SplitNetworks(pointers, networks, stackSizes, declaredUnits).ToArray();
                 try
                 {
-                    _p.tab.ShowAllSymbols();
-                    _p.gen.Decode();
+                    parser.tab.ShowAllSymbols();
+                    parser.gen.Decode();
                 }
                 catch (UnauthorizedAccessException)
                 {
@@ -109,9 +109,9 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter
                 .Select(CreateError);
         }
 
-        private ProgramError CreateError(string l)
+        private ProgramError CreateError(string errorLine)
         {
-            var splitedError = l.Split('⨉');
+            var splitedError = errorLine.Split('⨉');
             var line = int.Parse(splitedError[0]);
             var collumns = int.Parse(splitedError[1]);
             var length = 0;

@@ -94,9 +94,9 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
                 NestingLevel = 1
             };
 
-            if(arg.Type is ArrayType c) {
-                result.ArrayLowerBound = (uint)c.Ranges.First().Start;
-                result.ArrayUpperBound = (uint)c.Ranges.First().End;
+            if(arg.Type is ArrayType arrayType) {
+                result.ArrayLowerBound = (uint)arrayType.Ranges.First().Start;
+                result.ArrayUpperBound = (uint)arrayType.Ranges.First().End;
             }
             result.Next = CreateArgumentObject(arguments, locals, currentIndex + 1, stackPositions, networkNumber);
 
@@ -122,9 +122,9 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
                 DefaultValue = ConvertDefaultValue(local.DefaultValue, local.Type)
             };
 
-            if (local.Type is ArrayType c) {
-                result.ArrayLowerBound = (uint)c.Ranges.First().Start;
-                result.ArrayUpperBound = (uint)c.Ranges.First().End;
+            if (local.Type is ArrayType arrayType) {
+                result.ArrayLowerBound = (uint)arrayType.Ranges.First().Start;
+                result.ArrayUpperBound = (uint)arrayType.Ranges.First().End;
             }
             result.Next = CreateLocalObject(locals, currentIndex + 1, stackPositions, networkNumber);
 
@@ -167,10 +167,10 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
             if (type == StType.Int) { return Jalmenex.STLang.StType.Integer; }
             if (type == StType.Real) { return Jalmenex.STLang.StType.Real; }
             if (type == StType.Bool) { return Jalmenex.STLang.StType.Boolean; }
-            if (type is ArrayType c) {
-                if (c.ElementType == StType.Int) { return Jalmenex.STLang.StType.ArrayOfInteger; }
-                if (c.ElementType == StType.Real) { return Jalmenex.STLang.StType.ArrayOfReal; }
-                if (c.ElementType == StType.Bool) { return Jalmenex.STLang.StType.ArrayOfBoolean; }
+            if (type is ArrayType arrayType) {
+                if (arrayType.ElementType == StType.Int) { return Jalmenex.STLang.StType.ArrayOfInteger; }
+                if (arrayType.ElementType == StType.Real) { return Jalmenex.STLang.StType.ArrayOfReal; }
+                if (arrayType.ElementType == StType.Bool) { return Jalmenex.STLang.StType.ArrayOfBoolean; }
             }
             return Jalmenex.STLang.StType.Undef;
         }

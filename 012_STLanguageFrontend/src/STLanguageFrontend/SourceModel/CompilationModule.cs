@@ -206,14 +206,14 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
             UnitUpdated?.Invoke(this, new UnitUpdateEventArgs(updatedUnit, oldUnit));
         }
 
-        void RaiseUnitRemoved(CompilationUnit updatedUnit)
+        void RaiseUnitRemoved(CompilationUnit removedUnit)
         {
-            UnitRemoved?.Invoke(this, new UnitEventArgs(updatedUnit));
+            UnitRemoved?.Invoke(this, new UnitEventArgs(removedUnit));
         }
 
-        void RaiseUnitAdded(CompilationUnit updatedUnit)
+        void RaiseUnitAdded(CompilationUnit addedUnit)
         {
-            UnitAdded?.Invoke(this, new UnitEventArgs(updatedUnit));
+            UnitAdded?.Invoke(this, new UnitEventArgs(addedUnit));
         }
 
         CompilationUnit CreateCompilationUnit(AbstractSyntaxTree tree) => new CompilationUnit(tree.SourceFile, tree.SourceCode, tree, _symbolAnalizer.SelectSymbolsFromTree(tree));

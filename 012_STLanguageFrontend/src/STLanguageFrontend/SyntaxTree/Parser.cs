@@ -515,11 +515,11 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
 
             ConsumeWithExpectation(TokenType.EndKeyword);
 
-            var program = ConsumeWithExpectation(TokenType.Dot);
+            var dotToken = ConsumeWithExpectation(TokenType.Dot);
 
             ConsumeWithExpectation(TokenType.EoF);
 
-            return new ProgramStatement(initial.Offset, GetLengthFromTokenToToken(initial, program), initial.Line,
+            return new ProgramStatement(initial.Offset, GetLengthFromTokenToToken(initial, dotToken), initial.Line,
                 initial.Column, name, name.Value, body);
         }
 
@@ -908,18 +908,18 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
         {
             Skip();
             var indexExpression = _expressionParser.Parse();
-            var convert = indexExpression as IntegerExpression;
-            if (convert == null)
+            var bitIndex = indexExpression as IntegerExpression;
+            if (bitIndex == null)
             {
                 AddError(new ProgramError(initial, Resources.ProgramError_BitExpressionMustBeInteger, _sourceFile));
-                convert = new IntegerExpression(0, 0, 0, 0, 0);
+                bitIndex = new IntegerExpression(0, 0, 0, 0, 0);
             }
 
             Skip();
             
             var valueExpression = _expressionParser.Parse();
 
-            var target = new BitAssignmentTarget(initial.Value, convert);
+            var target = new BitAssignmentTarget(initial.Value, bitIndex);
             TryConsumeSemicolon();
             return new AssignmentStatement(initial, initial, target, valueExpression);
         }

@@ -16,10 +16,10 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                 && variable.Type is ArrayType arrayType)
             {
                 int indexedVariableArity = arrayType.Ranges.Count;
-                int elementRef = arrayAccess.InvocationExpressions.Count();
-                if (indexedVariableArity != elementRef)
+                int indexCount = arrayAccess.InvocationExpressions.Count();
+                if (indexedVariableArity != indexCount)
                 {
-                    string message = String.Format(Resources.ProgramError_ArrayElementAccessArgumentsCount, indexedVariableArity, elementRef);
+                    string message = String.Format(Resources.ProgramError_ArrayElementAccessArgumentsCount, indexedVariableArity, indexCount);
                     yield return new ProgramError(arrayAccess, message, environment.SourceFile);
                 }
             }

@@ -15,10 +15,10 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             var duplicateNames = program.Children.OfType<FunctionStatement>()
                                      .SelectAllPairs()
                                      .Where(p => p.Item1.Name == p.Item2.Name);
-            foreach (var (_,e) in duplicateNames)
+            foreach (var (_,duplicate) in duplicateNames)
             {
-                string errorDescription = string.Format(Resources.ProgramError_FunctionIsAlreadyDeclared, e.Name);
-                yield return new ProgramError(e, errorDescription,environment.SourceFile);
+                string errorDescription = string.Format(Resources.ProgramError_FunctionIsAlreadyDeclared, duplicate.Name);
+                yield return new ProgramError(duplicate, errorDescription,environment.SourceFile);
             }
         }
     }

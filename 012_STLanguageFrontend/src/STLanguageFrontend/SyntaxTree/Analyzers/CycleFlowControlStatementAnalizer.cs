@@ -8,14 +8,14 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
     {
         public  IEnumerable<ProgramError> Analize(SyntaxNode node, ProgramEnvironment environment)
         {
-            var exitStatement = node.InnerNode as CycleFlowControlStatement;
-            if (exitStatement == null)
+            var flowControlStatement = node.InnerNode as CycleFlowControlStatement;
+            if (flowControlStatement == null)
                 yield break;
 
             if (IsWithinCycle(node))
                 yield break;
 
-            yield return new ProgramError(exitStatement, Resources.ProgramError_ExitMustBeWithinCycle, environment.SourceFile);
+            yield return new ProgramError(flowControlStatement, Resources.ProgramError_ExitMustBeWithinCycle, environment.SourceFile);
         }
 
         internal static bool IsWithinCycle(SyntaxNode node)

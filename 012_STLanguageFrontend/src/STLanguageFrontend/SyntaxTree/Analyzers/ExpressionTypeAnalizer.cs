@@ -14,9 +14,9 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             {
                 case IntegerExpression _:
                     return AnalizeLiteralNode(node, StType.AnyNumber);
-				case FloatExpression e:
+				case FloatExpression _:
                     return AnalizeLiteralNode(node, StType.Real);
-                case BooleanExpression b:
+                case BooleanExpression _:
                     return AnalizeLiteralNode(node, StType.Bool);
                 case VariableExpression v:
                     return AnalizeVariableExpression(node, v, environment);
@@ -26,11 +26,11 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                     return AnalizeComparsionBinaryExpression(node, b, environment);
                 case BinaryExpression b:
                     return AnalizeBinaryExpression(node, b, environment);
-                case NegationExpression n:
+                case NegationExpression _:
                     return AnalizeNegationExpression(node, environment);
-                case NotExpression n:
+                case NotExpression _:
                     return AnalizeNotExpression(node, environment);
-                case GroupingExpression n:
+                case GroupingExpression _:
                     return AnalizeGroupingExpression(node, environment);
                 case ArrayIndexInvocationExpression ai:
                     return AnalizeArrayIndexInvocationExpression(node, ai, environment);
@@ -43,16 +43,16 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 
         private IEnumerable<ProgramError> AnalizeBitAccessExpression(SyntaxNode node, BitAccessExpression ba, ProgramEnvironment environment)
         {
-            var val = node.Children[0];
-			if(!(val.InnerNode is VariableExpression))
+            var operand = node.Children[0];
+			if(!(operand.InnerNode is VariableExpression))
 			{
 				yield return new ProgramError((ICodeElement)node.InnerNode, Resources.ProgramError_BitAccessCanBeAppliedOnlyToAVariable, environment.SourceFile); 
 				yield break;
 			}
-            var childErrors = Analize(val, environment);
+            var childErrors = Analize(operand, environment);
             foreach (var error in childErrors)
                 yield return error;
-            if(!(val.Type==StType.Int && ba.Bit.Value < 32))
+            if(!(operand.Type==StType.Int && ba.Bit.Value < 32))
 			{
 				yield return new ProgramError((ICodeElement)node.InnerNode, Resources.ProgramError_BitAccesssMustBeIntInRange, environment.SourceFile); 
 				yield break;
@@ -69,14 +69,14 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             foreach (var numberIndex in node.Children.Skip(1).Where(c => !StType.Int.AreEquivalent(c.Type)))
                 yield return new ProgramError((ICodeElement)numberIndex.InnerNode, Resources.ProgramError_ArrayIndexMustBeInt, environment.SourceFile);
 
-            var pContainer = environment.GetVariable(ai.Name);
+            var variable = environment.GetVariable(ai.Name);
 
-            if (pContainer == null)
+            if (variable == null)
                 yield return new ProgramError((ICodeElement)node.InnerNode, string.Format(Resources.ProgramError_VariableIsNotDeclared, ai.Name), environment.SourceFile);
-            else if (!(pContainer.Type is ArrayType container))
+            else if (!(variable.Type is ArrayType arrayType))
                 yield return new ProgramError((ICodeElement)node.InnerNode, string.Format(Resources.ProgramError_VariableIsNotDeclared, ai.Name), environment.SourceFile);
             else
-                node.Type = container.ElementType;
+                node.Type = arrayType.ElementType;
         }
         private IEnumerable<ProgramError> AnalizeGroupingExpression(SyntaxNode node, ProgramEnvironment environment)
         {
@@ -142,8 +142,8 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 
             if (!b.SupportedTypes.Any(s => node.Type.AreEquivalent(s)))
             {
-                var str = string.Format(Resources.ProgramError_ExpressionDoesNotSupportNodeOfType, b, node.Type);
-                yield return new ProgramError((ICodeElement)node.InnerNode, str, environment.SourceFile);
+                var message = string.Format(Resources.ProgramError_ExpressionDoesNotSupportNodeOfType, b, node.Type);
+                yield return new ProgramError((ICodeElement)node.InnerNode, message, environment.SourceFile);
             }
         }
 
@@ -157,8 +157,8 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                     yield return error;
             else if (function == null)
             {
-                var str = string.Format(Resources.ProgramError_FunctionIsNotDeclared, f.Name);
-                yield return new ProgramError((ICodeElement)f, str, environment.SourceFile);
+                var message = string.Format(Resources.ProgramError_FunctionIsNotDeclared, f.Name);
+                yield return new ProgramError((ICodeElement)f, message, environment.SourceFile);
             }
         }
 
@@ -171,8 +171,8 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                 yield break;
             }
 
-            var str = string.Format(Resources.ProgramError_VariableIsNotDeclared, v.Name);
-            yield return new ProgramError((ICodeElement)v, str, environment.SourceFile);
+            var message = string.Format(Resources.ProgramError_VariableIsNotDeclared, v.Name);
+            yield return new ProgramError((ICodeElement)v, message, environment.SourceFile);
         }
 
         private IEnumerable<ProgramError> AnalizeLiteralNode(SyntaxNode node, StType type)

@@ -16,14 +16,14 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                 yield break;
 
             var assignment = forStatement.CounterVariable;
-            var counterType = environment.GetVariable(assignment.Target.Identifier);
-            if (counterType == null)
+            var counterVariable = environment.GetVariable(assignment.Target.Identifier);
+            if (counterVariable == null)
             {
                 string msg = string.Format(Resources.ProgramError_VariableIsNotDeclared, assignment.Target.Identifier);
                 yield return new ProgramError(assignment, msg, environment.SourceFile);
             }
 
-            else if (counterType.Type != StType.Int)
+            else if (counterVariable.Type != StType.Int)
                 yield return new ProgramError(assignment, Resources.ProgramError_CounterMustBeOfTypeInt, environment.SourceFile);
 
             var limitNode = AnalizerHelper.SelectByInner(node.Children, forStatement.Limit);

@@ -16,8 +16,8 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 
             foreach(var elseIfStatement in node.Children.Where(n => n.InnerNode is ElseIfStatement))
             {
-                var condition = elseIfStatement.Children.First(ch => ch.InnerNode is IExpression).Type;
-                if(condition != StType.Bool)
+                var conditionType = elseIfStatement.Children.First(ch => ch.InnerNode is IExpression).Type;
+                if(conditionType != StType.Bool)
                     yield return new ProgramError(((ElseIfStatement)elseIfStatement.InnerNode).Condition, Resources.ProgramError_ElsifConditionShouldBeOfBoolType, environment.SourceFile);
             }
         } 

@@ -9,9 +9,9 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
     {
         public IEnumerable<ProgramError> Analize(SyntaxNode node, ProgramEnvironment environment)
         {
-            if (!(node.InnerNode is ProgramBlockStatement @case)) yield break;
+            if (!(node.InnerNode is ProgramBlockStatement programBlock)) yield break;
             if (!(node.Parent?.InnerNode is ProgramStatement) || node.Parent.Children.Last() != node)
-                yield return new ProgramError(@case.GeneralErrorPosition, Resources.ProgramError_BeginEndCanBeOnlyAtTheEndOfProgram, environment.SourceFile);
+                yield return new ProgramError(programBlock.GeneralErrorPosition, Resources.ProgramError_BeginEndCanBeOnlyAtTheEndOfProgram, environment.SourceFile);
         } 
     }
 }

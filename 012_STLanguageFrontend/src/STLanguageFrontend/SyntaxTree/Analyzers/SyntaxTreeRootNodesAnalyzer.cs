@@ -9,8 +9,8 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
     {
         public static IEnumerable<ProgramError> Analyze(SyntaxNode[] roots,string sourceFile)
         {
-            var program = roots.FirstOrDefault(n => IsValidRootNode(n.InnerNode));
-            if (roots.Length == 1 && program != null)
+            var validRoot = roots.FirstOrDefault(n => IsValidRootNode(n.InnerNode));
+            if (roots.Length == 1 && validRoot != null)
                 yield break;
             if (roots.Length == 0)
             {
@@ -18,7 +18,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                     sourceFile);
                 yield break;
             }
-            IEnumerable<BaseStatement> badNodes = roots.Except(program.ToEnumerable())
+            IEnumerable<BaseStatement> badNodes = roots.Except(validRoot.ToEnumerable())
                                            .Select(n => n?.InnerNode)
                                            .NotNull()
                                            .OfType<BaseStatement>();

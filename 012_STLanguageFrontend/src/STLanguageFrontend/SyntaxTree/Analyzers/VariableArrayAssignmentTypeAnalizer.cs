@@ -27,19 +27,19 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                 yield break;
             }
 
-            var t = AnalizerHelper.SelectByInner(node.Children, invocationExpr).Type;
-            if (!StType.Int.AreEquivalent(t))
+            var indexType = AnalizerHelper.SelectByInner(node.Children, invocationExpr).Type;
+            if (!StType.Int.AreEquivalent(indexType))
                 yield return new ProgramError((ICodeElement) invocationExpr, Properties.Resources.ProgramError_ArrayInvocationMustBeOfTypeUdint, environment.SourceFile);
 
             if (invocationExpr is IntegerExpression
                 && variable.Type is ArrayType
                 && ((ArrayType) variable.Type).Ranges.Count > 0)
             {
-                var i = (IntegerExpression) invocationExpr;
+                var index = (IntegerExpression) invocationExpr;
                 var array = ((ArrayType) variable.Type);
-                if ((long) i.Value < array.Ranges[0].Start || (long) i.Value > array.Ranges[0].End)
+                if ((long) index.Value < array.Ranges[0].Start || (long) index.Value > array.Ranges[0].End)
                 {
-                    yield return new ProgramError(i,
+                    yield return new ProgramError(index,
                         Properties.Resources.ProgramError_ArrayInvocationMustBeWithinRange, environment.SourceFile);
                 }
             }

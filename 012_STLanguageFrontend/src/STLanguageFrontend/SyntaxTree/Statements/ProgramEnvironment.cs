@@ -8,12 +8,12 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
     {
         private readonly Dictionary<string, IVariable> _variables;
         private readonly ConcurrentDictionary<string, IFunction> _localScopeFunctions = new ConcurrentDictionary<string, IFunction>();
-        private readonly Dictionary<string, IFunction> _predefinedFunctions;
+        private readonly Dictionary<string, IFunction> _functions;
 
         public ProgramEnvironment(Dictionary<string, IVariable> variables, Dictionary<string, IFunction> functions, ProgramEnvironment parent, string sourceFile = "")
         {
             _variables = variables;
-            _predefinedFunctions = functions;
+            _functions = functions;
             Parent = parent;
             SourceFile = sourceFile;
         }
@@ -22,7 +22,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
         public ProgramEnvironment(ProgramEnvironment parent)
         {
             _variables = new Dictionary<string, IVariable>();
-            _predefinedFunctions = new Dictionary<string, IFunction>();
+            _functions = new Dictionary<string, IFunction>();
             Parent = parent;
             SourceFile = "";
         }
@@ -31,11 +31,11 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
         {
             var lowerCaseName = name.ToLower();
 
-            if (!_variables.TryGetValue(lowerCaseName, out IVariable var))
+            if (!_variables.TryGetValue(lowerCaseName, out IVariable variable))
             {
-                var = Parent?.GetVariable(lowerCaseName);
+                variable = Parent?.GetVariable(lowerCaseName);
             }
-            return var;
+            return variable;
         }
 
         public IEnumerable<IVariable> VariablesInScope
@@ -55,7 +55,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
         {
             get
             {
-                var functions = _localScopeFunctions.Values.Concat(_predefinedFunctions.Values);
+                var functions = _localScopeFunctions.Values.Concat(_functions.Values);
                 if (Parent != null)
                 {
                     functions = functions.Concat(Parent.FunctionsInScope);
@@ -68,7 +68,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
         {
             var lowerCaseName = name.ToLower();
 
-            if (!_predefinedFunctions.TryGetValue(lowerCaseName, out var func) && !_localScopeFunctions.TryGetValue(lowerCaseName, out func))
+            if (!_functions.TryGetValue(lowerCaseName, out var func) && !_localScopeFunctions.TryGetValue(lowerCaseName, out func))
             {
                 func = Parent?.GetFunction(lowerCaseName);
             }

@@ -28,11 +28,11 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Symbols
                 new VariableSymbol(
                     environment.GetVariable(name) ?? new Variable(name, StType.Undefined, VariableScope.Local),
                     expression, environment.SourceFile);
-            VariableSymbol SelectAssignmentVariableSymbol(AssignmentStatement variableStatement) =>
+            VariableSymbol SelectAssignmentVariableSymbol(AssignmentStatement assignmentStatement) =>
                 new VariableSymbol(
-                    environment.GetVariable(variableStatement.Target.Identifier) ??
-                    new Variable(variableStatement.Target.Identifier, StType.Undefined, VariableScope.Local),
-                    variableStatement, environment.SourceFile);
+                    environment.GetVariable(assignmentStatement.Target.Identifier) ??
+                    new Variable(assignmentStatement.Target.Identifier, StType.Undefined, VariableScope.Local),
+                    assignmentStatement, environment.SourceFile);
             VariableDeclarationSymbol SelectDeclarationSymbol(VariableInDeclarationStatement declarationStatement) =>
                 new VariableDeclarationSymbol(
                     environment.GetVariable(declarationStatement.Name) ?? new Variable(declarationStatement.Name, StType.Undefined, VariableScope.Local),
