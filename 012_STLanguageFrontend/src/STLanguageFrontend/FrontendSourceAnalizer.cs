@@ -45,13 +45,12 @@ namespace Jalmenex.STLanguageFrontend
         {
             try
             { 
-                var tree = oldTree;
-                var analizer = new StaticAnalyzer(tree, _analizers, _moduleEnviorment);
+                var analizer = new StaticAnalyzer(oldTree, _analizers, _moduleEnviorment);
                 var errors = analizer.AnalizeTree();
 
-                tree.UpdateErrors(errors.Distinct());
+                oldTree.UpdateErrors(errors.Distinct());
 
-                return tree;
+                return oldTree;
             }
             catch(Exception ex)
             {

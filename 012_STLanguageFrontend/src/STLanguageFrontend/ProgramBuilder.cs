@@ -88,8 +88,7 @@ namespace Jalmenex.STLanguageFrontend {
         public AbstractSyntaxTree Parse(object changes, AbstractSyntaxTree oldTree, string sourceFile) {
             _cachedResult = null;
             var parser = new FrontendParser(_moduleEnviorment, sourceFile);
-            var tree = parser.RebuildTree(changes, oldTree);
-            return tree;
+            return parser.RebuildTree(changes, oldTree);
         }
 
         /// <summary>

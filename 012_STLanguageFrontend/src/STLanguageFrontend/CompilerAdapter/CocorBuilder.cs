@@ -114,9 +114,8 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter
             var splitedError = errorLine.Split('⨉');
             var line = int.Parse(splitedError[0]);
             var collumns = int.Parse(splitedError[1]);
-            var length = 0;
             var error =  "___" + splitedError[2].Trim() + "___";
-            return new ProgramError(length, line, collumns, 0, error, "");
+            return new ProgramError(0, line, collumns, 0, error, "");
         }
 
         /// <summary>

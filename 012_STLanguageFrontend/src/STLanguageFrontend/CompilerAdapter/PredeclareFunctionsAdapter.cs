@@ -29,9 +29,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
 
 
 
-            var functionList = CreateFunctionObject(functions, 0);
-
-            symbolTable.TopScope.Locals = functionList;
+            symbolTable.TopScope.Locals = CreateFunctionObject(functions, 0);
             return symbolTable;
         }
 
@@ -40,7 +38,7 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
             var func = functions[currentIndex];
             var argLookup = CalculateStackPositions(func);
 
-            var result =  new Obj() {
+            return new Obj() {
                 Name = func.Name.ToUpper(),
                 NetworkNumber = currentIndex + 1,
                 StackPosition = argLookup[func.Name],
@@ -51,8 +49,6 @@ namespace Jalmenex.STLanguageFrontend.CompilerAdapter {
                 Locals = CreateArgumentObject(func.Arguments, func.Locals, 0, argLookup, currentIndex + 1),
                 Next = CreateFunctionObject(functions, currentIndex + 1)
                 };
-
-            return result;
         }
 
         private static Dictionary<string, uint> CalculateStackPositions(IFunction func) {

@@ -143,8 +143,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
         public IEnumerable<CodeActions.ICodeAction> GetActionsForUnit(string sourceFile, int offset, int selectionLength)
         {
             var unit = _unitsRepository.GetUnit(sourceFile);
-            var actions = unit.GetActions(offset, selectionLength, CurrentUnits.SelectMany(u => u.Symbols));
-            return actions;
+            return unit.GetActions(offset, selectionLength, CurrentUnits.SelectMany(u => u.Symbols));
         }
 
         public ICompilationUnit GetUnit(string sourceFile) => _unitsRepository.GetUnit(sourceFile);
@@ -156,12 +155,10 @@ namespace Jalmenex.STLanguageFrontend.SourceModel
 
         public IEnumerable<ISymbol> SelectUnitUsages(string unitName)
         {
-            var unitInvocations = CurrentUnits
+            return CurrentUnits
                 .SelectMany(u => u.Symbols)
                 .OfType<FunctionInvocationSymbol>()
                 .Where(i => i.Function.Name.Equals(unitName, StringComparison.OrdinalIgnoreCase));
-
-            return unitInvocations;
         }
 
         internal event EventHandler<UnitEventArgs> UnitAdded;

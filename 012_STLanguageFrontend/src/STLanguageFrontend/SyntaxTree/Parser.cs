@@ -327,7 +327,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
                         case TokenType.OpenParenthesis:
                             return FunctionInvocation(token);
                         case TokenType.OpenBracket:
-                            return (IExpression)ArrayInvocation(token);
+                            return ArrayInvocation(token);
                         default:
                             return new VariableExpression(token.Offset, token.Length, token.Line, token.Column, token.Value);
                     }
@@ -608,8 +608,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree
                 body.Add(s);
             }
             var endToken = Peek();
-            var exprs = expressions;
-            return new CaseStatement(initial.Offset, GetLengthFromTokenToToken(initial, endToken), initial.Line, initial.Column, initial, exprs, body);
+            return new CaseStatement(initial.Offset, GetLengthFromTokenToToken(initial, endToken), initial.Line, initial.Column, initial, expressions, body);
         }
 
         private ElseStatement ParseCaseOfElse(Token elseToken)

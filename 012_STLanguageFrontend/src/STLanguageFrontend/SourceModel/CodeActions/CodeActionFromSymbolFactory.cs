@@ -54,8 +54,7 @@ namespace Jalmenex.STLanguageFrontend.SourceModel.CodeActions {
             var allFunctionUsages = GetFunctionUsages(function, functionInvocations, linkedVariableSymbols).ToArray();
             var connectedInvocationActions = CreateGotoUsagesOfFunction(fr.Function.Name, functionInvocations);
             var usageActionsFromResults = CreateUsageActionsFromConnectedVariables(target, linkedVariableSymbols);
-            var concat = usageActionsFromResults.Concat(connectedInvocationActions).Append(gotoFunction);
-            return new RenameAction(allFunctionUsages).ToEnumerable().Concat(concat);
+            return new RenameAction(allFunctionUsages).ToEnumerable().Concat(usageActionsFromResults.Concat(connectedInvocationActions).Append(gotoFunction));
         }
 
         private static IEnumerable<ICodeAction> CreateActionsFromFunctionInvocation(FunctionInvocationSymbol function, FunctionDeclarationSymbol[] declarations,

@@ -46,7 +46,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             var operand = node.Children[0];
 			if(!(operand.InnerNode is VariableExpression))
 			{
-				yield return new ProgramError((ICodeElement)node.InnerNode, Resources.ProgramError_BitAccessCanBeAppliedOnlyToAVariable, environment.SourceFile); 
+				yield return new ProgramError(node.InnerNode, Resources.ProgramError_BitAccessCanBeAppliedOnlyToAVariable, environment.SourceFile); 
 				yield break;
 			}
             var childErrors = Analize(operand, environment);
@@ -54,7 +54,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                 yield return error;
             if(!(operand.Type==StType.Int && ba.Bit.Value < 32))
 			{
-				yield return new ProgramError((ICodeElement)node.InnerNode, Resources.ProgramError_BitAccesssMustBeIntInRange, environment.SourceFile); 
+				yield return new ProgramError(node.InnerNode, Resources.ProgramError_BitAccesssMustBeIntInRange, environment.SourceFile); 
 				yield break;
 			}
 			node.Type = StType.Bool;
@@ -67,14 +67,14 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                 yield return error;
 
             foreach (var numberIndex in node.Children.Skip(1).Where(c => !StType.Int.AreEquivalent(c.Type)))
-                yield return new ProgramError((ICodeElement)numberIndex.InnerNode, Resources.ProgramError_ArrayIndexMustBeInt, environment.SourceFile);
+                yield return new ProgramError(numberIndex.InnerNode, Resources.ProgramError_ArrayIndexMustBeInt, environment.SourceFile);
 
             var variable = environment.GetVariable(ai.Name);
 
             if (variable == null)
-                yield return new ProgramError((ICodeElement)node.InnerNode, string.Format(Resources.ProgramError_VariableIsNotDeclared, ai.Name), environment.SourceFile);
+                yield return new ProgramError(node.InnerNode, string.Format(Resources.ProgramError_VariableIsNotDeclared, ai.Name), environment.SourceFile);
             else if (!(variable.Type is ArrayType arrayType))
-                yield return new ProgramError((ICodeElement)node.InnerNode, string.Format(Resources.ProgramError_VariableIsNotDeclared, ai.Name), environment.SourceFile);
+                yield return new ProgramError(node.InnerNode, string.Format(Resources.ProgramError_VariableIsNotDeclared, ai.Name), environment.SourceFile);
             else
                 node.Type = arrayType.ElementType;
         }
@@ -94,7 +94,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 
             var child = node.Children[0];
             if (child.Type != StType.Bool)
-                yield return new ProgramError((ICodeElement)node.InnerNode, Resources.ProgramError_CanNegateOnlyBoolExpression, environment.SourceFile);
+                yield return new ProgramError(node.InnerNode, Resources.ProgramError_CanNegateOnlyBoolExpression, environment.SourceFile);
 
             node.Type = StType.Bool;
         }
@@ -106,10 +106,10 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 
             var child = node.Children[0];
             if (!child.Type.AreEquivalent(StType.AnyNumber))
-                yield return new ProgramError((ICodeElement)node.InnerNode, Resources.ProgramError_CanNegateOnlyIntAndRealTypes, environment.SourceFile);
+                yield return new ProgramError(node.InnerNode, Resources.ProgramError_CanNegateOnlyIntAndRealTypes, environment.SourceFile);
 
             if (child.InnerNode is IntegerExpression)
-                yield return new ProgramError((ICodeElement)node.InnerNode, Resources.ProgramError_CanBeOnlyPositiveNumber, environment.SourceFile);
+                yield return new ProgramError(node.InnerNode, Resources.ProgramError_CanBeOnlyPositiveNumber, environment.SourceFile);
 
             node.Type = child.Type;
         }
@@ -134,7 +134,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             var rightType = node.Children[1].Type;
             if (!leftType.AreEquivalent(rightType) && !rightType.AreEquivalent(leftType))
             {
-                yield return new ProgramError((ICodeElement)node.InnerNode, Resources.ProgramError_TypesDoNotMatch, environment.SourceFile);
+                yield return new ProgramError(node.InnerNode, Resources.ProgramError_TypesDoNotMatch, environment.SourceFile);
                 yield break;
             }
 
@@ -143,7 +143,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             if (!b.SupportedTypes.Any(s => node.Type.AreEquivalent(s)))
             {
                 var message = string.Format(Resources.ProgramError_ExpressionDoesNotSupportNodeOfType, b, node.Type);
-                yield return new ProgramError((ICodeElement)node.InnerNode, message, environment.SourceFile);
+                yield return new ProgramError(node.InnerNode, message, environment.SourceFile);
             }
         }
 
@@ -158,7 +158,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             else if (function == null)
             {
                 var message = string.Format(Resources.ProgramError_FunctionIsNotDeclared, f.Name);
-                yield return new ProgramError((ICodeElement)f, message, environment.SourceFile);
+                yield return new ProgramError(f, message, environment.SourceFile);
             }
         }
 
@@ -172,7 +172,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             }
 
             var message = string.Format(Resources.ProgramError_VariableIsNotDeclared, v.Name);
-            yield return new ProgramError((ICodeElement)v, message, environment.SourceFile);
+            yield return new ProgramError(v, message, environment.SourceFile);
         }
 
         private IEnumerable<ProgramError> AnalizeLiteralNode(SyntaxNode node, StType type)

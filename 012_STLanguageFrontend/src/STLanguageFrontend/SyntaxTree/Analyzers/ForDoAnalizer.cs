@@ -10,8 +10,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
     {
         public IEnumerable<ProgramError> Analize(SyntaxNode node, Statements.ProgramEnvironment environment)
         {
-            ISyntaxNode innerNode = node.InnerNode;
-            var forStatement = innerNode as ForStatement;
+            var forStatement = node.InnerNode as ForStatement;
             if (forStatement == null)
                 yield break;
 

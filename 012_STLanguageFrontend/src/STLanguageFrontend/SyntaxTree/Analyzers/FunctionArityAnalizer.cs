@@ -13,7 +13,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
         {
             public bool Equals(StType parameter, StType argument)
             {
-                return (object)argument != null && (object)parameter != null && parameter.AreEquivalent(argument);  
+                return argument != null && parameter != null && parameter.AreEquivalent(argument);  
             }
 
             public int GetHashCode(StType obj)

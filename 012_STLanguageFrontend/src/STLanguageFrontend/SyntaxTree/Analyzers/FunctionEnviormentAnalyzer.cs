@@ -21,9 +21,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
                 parent.AddFunctionToScope(fn);
 
             // Add enviorment
-            var funcEnviorment = new ProgramEnvironment(vars, new Dictionary <string, IFunction>{{ fn.Name.ToLower(), fn }}, parent, tree.SourceFile);
-
-            return funcEnviorment;
+            return new ProgramEnvironment(vars, new Dictionary <string, IFunction>{{ fn.Name.ToLower(), fn }}, parent, tree.SourceFile);
         }
     }
 }

@@ -9,8 +9,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
     {
         public IEnumerable<ProgramError> Analize(SyntaxNode node, ProgramEnvironment environment)
         {
-            ISyntaxNode innerNode = node.InnerNode;
-            var functionStatement = innerNode as FunctionStatement;
+            var functionStatement = node.InnerNode as FunctionStatement;
             if (functionStatement == null)
                 yield break;
 

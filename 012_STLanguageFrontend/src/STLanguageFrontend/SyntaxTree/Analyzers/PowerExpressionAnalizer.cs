@@ -10,8 +10,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
         public IEnumerable<ProgramError> Analize(SyntaxNode node, ProgramEnvironment environment)
         {
             if (!(node.InnerNode is PowerOfExpression power)) yield break;
-            var message = Resources.ProgramError_PowOperatorIsNotSupported;
-            yield return new ProgramError(power, message, environment.SourceFile);
+            yield return new ProgramError(power, Resources.ProgramError_PowOperatorIsNotSupported, environment.SourceFile);
         } 
     }
 }

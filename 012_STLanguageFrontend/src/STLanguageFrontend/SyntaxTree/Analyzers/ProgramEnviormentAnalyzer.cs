@@ -14,7 +14,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             
             var moduleVars = program.Children.OfType<VariableStatement>()
                         .SelectMany(v => SelectVariables(v.Variables, VariableScope.Local))
-                        .Distinct(new VariableComparer()).ToDictionary(v => v.Name.ToLower(), v => (IVariable)v);
+                        .Distinct(new VariableComparer()).ToDictionary(v => v.Name.ToLower(), v => v);
 
             return new ProgramEnvironment(moduleVars, functions, moduleEnvironment, "");
         }

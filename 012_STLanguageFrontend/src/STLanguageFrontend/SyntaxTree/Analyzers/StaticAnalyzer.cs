@@ -24,10 +24,9 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 			var roots = _ast.RootNodes.ToArray();
 			InitializeEnvironmentTree(roots);
 
-			var messages = roots.SelectMany(TypeAnalysis)
+			return roots.SelectMany(TypeAnalysis)
 							 .Concat(roots.SelectMany(AnalizeNode))
 							 .Concat(SyntaxTreeRootNodesAnalyzer.Analyze(roots,_ast.SourceFile));
-			return messages;
 		}
 
         private void InitializeEnvironmentTree(SyntaxNode[] roots)

@@ -29,7 +29,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
 
             var indexType = AnalizerHelper.SelectByInner(node.Children, invocationExpr).Type;
             if (!StType.Int.AreEquivalent(indexType))
-                yield return new ProgramError((ICodeElement) invocationExpr, Properties.Resources.ProgramError_ArrayInvocationMustBeOfTypeUdint, environment.SourceFile);
+                yield return new ProgramError(invocationExpr, Properties.Resources.ProgramError_ArrayInvocationMustBeOfTypeUdint, environment.SourceFile);
 
             if (invocationExpr is IntegerExpression
                 && variable.Type is ArrayType
@@ -37,7 +37,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Analyzers
             {
                 var index = (IntegerExpression) invocationExpr;
                 var array = ((ArrayType) variable.Type);
-                if ((long) index.Value < array.Ranges[0].Start || (long) index.Value > array.Ranges[0].End)
+                if (index.Value < array.Ranges[0].Start || index.Value > array.Ranges[0].End)
                 {
                     yield return new ProgramError(index,
                         Properties.Resources.ProgramError_ArrayInvocationMustBeWithinRange, environment.SourceFile);

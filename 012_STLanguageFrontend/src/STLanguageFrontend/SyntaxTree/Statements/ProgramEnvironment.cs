@@ -83,7 +83,7 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
 
         public void RemoveFunctionFromScope(string name)
         {
-            _localScopeFunctions.TryRemove(name.ToLower(), out var f);
+            _localScopeFunctions.TryRemove(name.ToLower(), out _);
         }
 
         public ProgramEnvironment Parent { get; }

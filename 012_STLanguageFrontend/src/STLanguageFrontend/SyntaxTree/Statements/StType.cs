@@ -43,9 +43,9 @@ namespace Jalmenex.STLanguageFrontend.SyntaxTree.Statements
             }
         }
 
-        public bool IsBaseTypeOf(StType type) => (object)type != null && (object)type._baseType != null && (type._baseType == this || IsBaseTypeOf(type._baseType));
+        public bool IsBaseTypeOf(StType type) => type != null && type._baseType != null && (type._baseType == this || IsBaseTypeOf(type._baseType));
 
-        public bool AreEquivalent(StType type) => this == type || ((object)type != null && type.IsBaseTypeOf(this));
+        public bool AreEquivalent(StType type) => this == type || (type != null && type.IsBaseTypeOf(this));
 
         public override string ToString() => Name;
     }
