@@ -18,14 +18,14 @@ namespace Jalmenex.STLang.FullDeviceIntegration
             Dictionary<string, string> inputs = new Dictionary<string, string>();
             Dictionary<string, string> outputs = new Dictionary<string, string>();
 
-            int nodeEnd;
-            if (FindBetween(content, @"[NODE_KAT]", @"[/NODE_KAT]", 0, out nodeEnd, out nodeCatalog))
+            int end;
+            if (FindBetween(content, @"[NODE_KAT]", @"[/NODE_KAT]", 0, out end, out nodeCatalog))
             {
-                for (int i = 0; FindBetween(nodeCatalog, @"[NODE]", @"[/NODE]", i, out nodeEnd, out node); i = nodeEnd)
+                for (int i = 0; FindBetween(nodeCatalog, @"[NODE]", @"[/NODE]", i, out end, out node); i = end)
                 {
-                    int valueEnd;
-                    if ((FindBetween(node, @"PROPERTY=", ";", 0, out valueEnd, out prop) == false) ||
-                        (FindBetween(node, @"VALUE=", ";", 0, out valueEnd, out val) == false))
+                    int fieldEnd;
+                    if ((FindBetween(node, @"PROPERTY=", ";", 0, out fieldEnd, out prop) == false) ||
+                        (FindBetween(node, @"VALUE=", ";", 0, out fieldEnd, out val) == false))
                         break;
                     logger.WriteLine(val + " : " + prop);
                     if (prop.IndexOf("_OUT") >= 0)
